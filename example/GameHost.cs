@@ -1,0 +1,90 @@
+// The host's part: what the player program does around the game. It starts the engine stand-in,
+// runs frames, finds controls in the live UI and delivers clicks, typing, checks, tabs and keys,
+// and prints the UI tree. The example's command loop and the tests both drive the game through it.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+
+public class GameHost
+{
+    public const float FrameStep = 0.1f;
+
+    public GameObject MainView { get; private set; }
+
+    /// <summary>Starts the engine with the game's Resources and a data folder, and puts up the main view.</summary>
+    public GameHost(string dataPath)
+    {
+        EngineHost.Start(Path.Combine(AppContext.BaseDirectory, "Resources"), dataPath);
+        MainView = new GameObject("UIRoot");
+        MainView.AddComponent<dfGUIManager>();
+        Frames(1);
+    }
+
+    public void Frames(int count) { for (int i = 0; i < count; i++) EngineHost.Step(FrameStep); }
+    public void Wait(float seconds) { EngineHost.Run(seconds, FrameStep); }
+    public void Shutdown() { EngineHost.Shutdown(); }
+
+    /// <summary>Calls the static Create of a game class, passing the main view where a parameter takes a GameObject.</summary>
+    public object Open(string className, params string[] args)
+    {
+        Type type = typeof(ParticleAndAnimation).Assembly.GetType(className) ?? throw new ArgumentException("no class " + className);
+        MethodInfo create = type.GetMethods(BindingFlags.Static | BindingFlags.Public)
+            .Where(m => m.Name == "Create" && m.GetParameters().Count(p => p.ParameterType != typeof(GameObject)) == args.Length)
+            .FirstOrDefault() ?? throw new ArgumentException(className + " has no Create for " + args.Length + " arguments");
+        int next = 0;
+        object[] values = create.GetParameters().Select(p => p.ParameterType == typeof(GameObject) ? MainView
+            : p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[next++])
+            : Convert.ChangeType(args[next++], p.ParameterType)).ToArray();
+        object result = create.Invoke(null, values);
+        Frames(1);
+        return result;
+    }
+
+    /// <summary>The visible control whose name or path ends with the given name or path; the newest wins.</summary>
+    public dfControl Find(string nameOrPath)
+    {
+        dfControl found = null;
+        foreach (GameObject root in EngineHost.Roots())
+            foreach (dfControl c in root.GetComponentsInChildren<dfControl>())
+                if (c.IsVisible && (c.name == nameOrPath || PathOf(c.transform).EndsWith("/" + nameOrPath)))
+                    found = c;
+        return found ?? throw new ArgumentException("no visible control " + nameOrPath);
+    }
+    public T Find<T>(string nameOrPath) where T : dfControl { return (T)Find(nameOrPath); }
+
+    static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+
+    public void Click(string nameOrPath) { Find(nameOrPath).DoClick(); Frames(1); }
+    public void Type(string nameOrPath, string text) { Find<dfTextbox>(nameOrPath).Text = text; Frames(1); }
+    public void Check(string nameOrPath) { dfCheckbox box = Find<dfCheckbox>(nameOrPath); box.IsChecked = !box.IsChecked; Frames(1); }
+    public void Tab(string nameOrPath, int index) { Find<dfTabstrip>(nameOrPath).SelectedIndex = index; Frames(1); }
+    public void Key(KeyCode key) { EngineHost.PressKey(key); Frames(2); }
+
+    /// <summary>The live UI tree: active objects and visible controls with their text, sprite and checked state.</summary>
+    public string Show()
+    {
+        StringBuilder sb = new StringBuilder();
+        foreach (GameObject root in EngineHost.Roots()) Print(root.transform, 0, sb);
+        return sb.ToString();
+    }
+
+    static void Print(Transform t, int depth, StringBuilder sb)
+    {
+        GameObject go = t.gameObject;
+        if (!go.activeSelf) return;
+        dfControl control = go.GetComponent<dfControl>();
+        if (control != null && !control.IsVisible) return;
+        sb.Append(new string(' ', depth * 2)).Append(go.name);
+        if (control != null) sb.Append(" [").Append(control.GetType().Name).Append(']');
+        string text = (control as dfLabel)?.Text ?? (control as dfButton)?.Text ?? (control as dfTextbox)?.Text ?? (control as dfRichTextLabel)?.Text;
+        if (!string.IsNullOrEmpty(text)) sb.Append(" \"").Append(text).Append('"');
+        if (control is dfSprite sprite && !string.IsNullOrEmpty(sprite.SpriteName)) sb.Append(" sprite=").Append(sprite.SpriteName);
+        if (control is dfCheckbox box) sb.Append(box.IsChecked ? " [x]" : " [ ]");
+        sb.AppendLine();
+        foreach (Transform child in t) Print(child, depth + 1, sb);
+    }
+}

@@ -1,0 +1,36 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[Collection("engine")]
+public class ParticleAndAnimationTests
+{
+    [Fact]
+    public void StartPlaysEachEffectOnceAndTheMenuEntriesSwitchLooping()
+    {
+        GameHost host = new GameHost(Path.Combine(Path.GetTempPath(), "pa-test"));
+        GameObject effect = new GameObject("Effect");
+        GameObject hidden = new GameObject("Hidden");
+        hidden.transform.SetParent(effect.transform);
+        hidden.SetActive(false);
+        ParticleSystem particles = hidden.AddComponent<ParticleSystem>();
+        Animation animation = new GameObject("Anim").AddComponent<Animation>();
+        animation.transform.SetParent(effect.transform);
+        ParticleAndAnimation script = effect.AddComponent<ParticleAndAnimation>();
+
+        host.Frames(2);
+        Assert.Equal(1, particles.playCount);
+        Assert.False(particles.loop);
+        Assert.Equal(WrapMode.Once, animation.wrapMode);
+
+        script.PlayLoop();
+        Assert.True(particles.loop);
+        Assert.Equal(WrapMode.Loop, animation.wrapMode);
+        Assert.Equal(2, animation.playCount);
+
+        script.PlayOnce();
+        Assert.False(particles.loop);
+        Assert.Equal(WrapMode.Once, animation.wrapMode);
+        host.Shutdown();
+    }
+}
