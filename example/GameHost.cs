@@ -13,25 +13,39 @@ public class GameHost
 {
     public const float FrameStep = 0.1f;
 
-    public GameObject MainView { get; private set; }
+    /// <summary>The main view's root, handed to a screen's Create where it takes a GameObject.</summary>
+    public GameObject MainView { get { return MainUIHandle.Instance.gameObject; } }
 
-    /// <summary>Starts the engine with the game's Resources and a data folder, and puts up the main view.</summary>
-    public GameHost(string dataPath)
+    /// <summary>
+    /// Starts the engine with the game's Resources and a data folder, boots the game against the
+    /// game server on the given port and runs frames until the login answer has put up the main view.
+    /// </summary>
+    public GameHost(string dataPath, int serverPort)
     {
         EngineHost.Start(Path.Combine(AppContext.BaseDirectory, "Resources"), dataPath);
-        MainView = new GameObject("UIRoot");
-        MainView.AddComponent<dfGUIManager>();
-        Frames(1);
+        GameBoot.ServerPort = serverPort;
+        new GameObject("Boot").AddComponent<GameBoot>();
+        Settle();
+        if (!GameBoot.LoggedIn) throw new InvalidOperationException("no login answer from the game server");
     }
 
     public void Frames(int count) { for (int i = 0; i < count; i++) EngineHost.Step(FrameStep); }
+
+    /// <summary>Runs frames until no sent message is waiting for its answer, at most a few seconds of real time.</summary>
+    public void Settle()
+    {
+        System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+        do { Frames(1); System.Threading.Thread.Sleep(5); }
+        while (Network.Pending > 0 && watch.ElapsedMilliseconds < 2000);
+        Frames(1);
+    }
     public void Wait(float seconds) { EngineHost.Run(seconds, FrameStep); }
     public void Shutdown() { EngineHost.Shutdown(); }
 
     /// <summary>Calls the static Create of a game class, passing the main view where a parameter takes a GameObject.</summary>
     public object Open(string className, params string[] args)
     {
-        Type type = typeof(ParticleAndAnimation).Assembly.GetType(className) ?? throw new ArgumentException("no class " + className);
+        Type type = typeof(GameScriptProxy).Assembly.GetType(className) ?? throw new ArgumentException("no class " + className);
         MethodInfo create = type.GetMethods(BindingFlags.Static | BindingFlags.Public)
             .Where(m => m.Name == "Create" && m.GetParameters().Count(p => p.ParameterType != typeof(GameObject)) == args.Length)
             .FirstOrDefault() ?? throw new ArgumentException(className + " has no Create for " + args.Length + " arguments");
@@ -40,7 +54,7 @@ public class GameHost
             : p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[next++])
             : Convert.ChangeType(args[next++], p.ParameterType)).ToArray();
         object result = create.Invoke(null, values);
-        Frames(1);
+        Settle();
         return result;
     }
 
@@ -58,10 +72,10 @@ public class GameHost
 
     static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
-    public void Click(string nameOrPath) { Find(nameOrPath).DoClick(); Frames(1); }
-    public void Type(string nameOrPath, string text) { Find<dfTextbox>(nameOrPath).Text = text; Frames(1); }
-    public void Check(string nameOrPath) { dfCheckbox box = Find<dfCheckbox>(nameOrPath); box.IsChecked = !box.IsChecked; Frames(1); }
-    public void Tab(string nameOrPath, int index) { Find<dfTabstrip>(nameOrPath).SelectedIndex = index; Frames(1); }
+    public void Click(string nameOrPath) { Find(nameOrPath).DoClick(); Settle(); }
+    public void Type(string nameOrPath, string text) { Find<dfTextbox>(nameOrPath).Text = text; Settle(); }
+    public void Check(string nameOrPath) { dfCheckbox box = Find<dfCheckbox>(nameOrPath); box.IsChecked = !box.IsChecked; Settle(); }
+    public void Tab(string nameOrPath, int index) { Find<dfTabstrip>(nameOrPath).SelectedIndex = index; Settle(); }
     public void Key(KeyCode key) { EngineHost.PressKey(key); Frames(2); }
 
     /// <summary>The live UI tree: active objects and visible controls with their text, sprite and checked state.</summary>

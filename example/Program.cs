@@ -1,4 +1,5 @@
-// The example: boots the game in the engine stand-in, then reads one command per line from standard
+// The example: boots the game in the engine stand-in against the game server on the port given as
+// its argument (else the one in Resources/Config/net_setting.json), then reads one command per line from standard
 // input and prints what happened. Commands: open <Class> [args], click <name>, type <name> <text>,
 // check <name>, tab <name> <index>, key escape, wait <seconds>, show, quit.
 using System;
@@ -9,7 +10,7 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        GameHost host = new GameHost(Path.Combine(AppContext.BaseDirectory, "data"));
+        GameHost host = new GameHost(Path.Combine(AppContext.BaseDirectory, "data"), args.Length > 0 ? int.Parse(args[0]) : 0);
         string line;
         while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
         {

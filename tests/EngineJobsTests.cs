@@ -8,7 +8,7 @@ public class ParticleAndAnimationTests
     [Fact]
     public void StartPlaysEachEffectOnceAndTheMenuEntriesSwitchLooping()
     {
-        GameHost host = new GameHost(Path.Combine(Path.GetTempPath(), "pa-test"));
+        EngineHost.Start(Path.Combine(Path.GetTempPath(), "pa-test"), Path.Combine(Path.GetTempPath(), "pa-test"));
         GameObject effect = new GameObject("Effect");
         GameObject hidden = new GameObject("Hidden");
         hidden.transform.SetParent(effect.transform);
@@ -18,7 +18,8 @@ public class ParticleAndAnimationTests
         animation.transform.SetParent(effect.transform);
         ParticleAndAnimation script = effect.AddComponent<ParticleAndAnimation>();
 
-        host.Frames(2);
+        EngineHost.Step(0.1f);
+        EngineHost.Step(0.1f);
         Assert.Equal(1, particles.playCount);
         Assert.False(particles.loop);
         Assert.Equal(WrapMode.Once, animation.wrapMode);
@@ -31,6 +32,6 @@ public class ParticleAndAnimationTests
         script.PlayOnce();
         Assert.False(particles.loop);
         Assert.Equal(WrapMode.Once, animation.wrapMode);
-        host.Shutdown();
+        EngineHost.Shutdown();
     }
 }

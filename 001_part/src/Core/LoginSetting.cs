@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>The login of this session: account, password and server; a bound account is kept in PlayerPrefs.</summary>
+public static class LoginSetting
+{
+    public class LoginData
+    {
+        public string UserName = "";
+        public string Password = "";
+        public ServerInfo LoginServer = new ServerInfo();
+    }
+
+    public static LoginData Login_Data = new LoginData();
+
+    /// <summary>Remembers the account that the player bound, for the next login.</summary>
+    public static void BindAccount(string account, string password)
+    {
+        Login_Data.UserName = account;
+        Login_Data.Password = password;
+        PlayerPrefs.SetString("account", account);
+        PlayerPrefs.SetString("password", password);
+        PlayerPrefs.Save();
+    }
+}
