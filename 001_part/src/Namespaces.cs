@@ -3,4 +3,5 @@ namespace Logic { }
 namespace MuGame { }
 namespace data { }
 namespace LuaInterface { }
+namespace DataInterface { }
 namespace Egret2DEngine.projectInterface { }

@@ -27,6 +27,8 @@ public class PriceMoreThanFour : MonoBehaviour
         }
         // This flag belongs to this class only. It does not block a PriceLessThanFour popup.
         if (showFlag) return;
+
+        showFlag = true;
         var parenDfControl = parent.GetComponent<dfControl>();
         var root = CommonUtil.GetDfControl(prefab);
         root.BringToFront();

@@ -24,6 +24,7 @@ namespace UnityEngine
             Directory.CreateDirectory(dataPath);
             Time.Reset();
             QuitRequested = false;
+            AndroidJavaObject.Reset();
             PlayerPrefs.Load();
         }
 
@@ -31,6 +32,7 @@ namespace UnityEngine
         public static void Step(float deltaTime)
         {
             Time.Advance(deltaTime);
+            AndroidJavaObject.DeliverAnswers();
             Scene.RunFrame();
             Input.EndFrame();
         }

@@ -26,6 +26,13 @@ public static class JSONConfigManager
         return Load(name) as JObject;
     }
 
+    /// <summary>The row of an object table under a number key, or null.</summary>
+    public static JObject GetConfigRow(string name, int key)
+    {
+        var table = GetConfigData(name);
+        return table == null ? null : table[key.ToString()] as JObject;
+    }
+
     public static JArray GetArrayConfigData(string name)
     {
         return Load(name) as JArray;

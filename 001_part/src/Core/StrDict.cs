@@ -42,6 +42,11 @@ public static class StrDict
         return GetStr("object_desc_" + objectType + "_" + typeId);
     }
 
+    public static string GetObjectDesc(ItemType objectType, int typeId)
+    {
+        return GetObjectDesc((int)objectType, typeId);
+    }
+
     public static string GetCityName(int cityId)
     {
         return GetStr("city_name_" + cityId);
