@@ -42,20 +42,36 @@ public class GameHost
     public void Wait(float seconds) { EngineHost.Run(seconds, FrameStep); }
     public void Shutdown() { EngineHost.Shutdown(); }
 
-    /// <summary>Calls the static Create of a game class, passing the main view where a parameter takes a GameObject.</summary>
+    /// <summary>
+    /// Calls the static Create of a game class ("Class"), or another static method ("Class.Method"),
+    /// passing the main view where a parameter takes a GameObject. Optional parameters left out take
+    /// their defaults; a params array takes the remaining words; an ItemProperty is given by item id.
+    /// </summary>
     public object Open(string className, params string[] args)
     {
-        Type type = typeof(GameScriptProxy).Assembly.GetType(className) ?? throw new ArgumentException("no class " + className);
+        string[] names = className.Split('.');
+        string methodName = names.Length > 1 ? names[1] : "Create";
+        Type type = typeof(GameScriptProxy).Assembly.GetType(names[0]) ?? throw new ArgumentException("no class " + names[0]);
         MethodInfo create = type.GetMethods(BindingFlags.Static | BindingFlags.Public)
-            .Where(m => m.Name == "Create" && m.GetParameters().Count(p => p.ParameterType != typeof(GameObject)) == args.Length)
-            .FirstOrDefault() ?? throw new ArgumentException(className + " has no Create for " + args.Length + " arguments");
+            .Where(m => m.Name == methodName && Takes(m, args.Length))
+            .FirstOrDefault() ?? throw new ArgumentException(className + " has no " + methodName + " for " + args.Length + " arguments");
         int next = 0;
         object[] values = create.GetParameters().Select(p => p.ParameterType == typeof(GameObject) ? MainView
+            : p.IsDefined(typeof(ParamArrayAttribute)) ? args.Skip(next).ToArray<object>()
+            : next >= args.Length ? p.DefaultValue
             : p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[next++])
+            : p.ParameterType == typeof(ItemProperty) ? GameData.itemList[long.Parse(args[next++])]
             : Convert.ChangeType(args[next++], p.ParameterType)).ToArray();
         object result = create.Invoke(null, values);
         Settle();
         return result;
+    }
+
+    static bool Takes(MethodInfo m, int count)
+    {
+        ParameterInfo[] ps = m.GetParameters().Where(p => p.ParameterType != typeof(GameObject)).ToArray();
+        bool rest = ps.Length > 0 && ps[ps.Length - 1].IsDefined(typeof(ParamArrayAttribute));
+        return count >= ps.Count(p => !p.IsOptional && !p.IsDefined(typeof(ParamArrayAttribute))) && (rest || count <= ps.Length);
     }
 
     /// <summary>The visible control whose name or path ends with the given name or path; the newest wins.</summary>
@@ -76,7 +92,9 @@ public class GameHost
     public void Type(string nameOrPath, string text) { Find<dfTextbox>(nameOrPath).Text = text; Settle(); }
     public void Check(string nameOrPath) { dfCheckbox box = Find<dfCheckbox>(nameOrPath); box.IsChecked = !box.IsChecked; Settle(); }
     public void Tab(string nameOrPath, int index) { Find<dfTabstrip>(nameOrPath).SelectedIndex = index; Settle(); }
-    public void Key(KeyCode key) { EngineHost.PressKey(key); Frames(2); }
+    public void Scroll(string nameOrPath, float y) { Find<dfScrollPanel>(nameOrPath).ScrollPosition = new Vector2(0f, y); Settle(); }
+    /// <summary>Presses the key: it is down in the second frame, and what that opens starts in the third.</summary>
+    public void Key(KeyCode key) { EngineHost.PressKey(key); Frames(3); }
 
     /// <summary>The live UI tree: active objects and visible controls with their text, sprite and checked state.</summary>
     public string Show()

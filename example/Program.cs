@@ -1,7 +1,7 @@
 // The example: boots the game in the engine stand-in against the game server on the port given as
 // its argument (else the one in Resources/Config/net_setting.json), then reads one command per line from standard
-// input and prints what happened. Commands: open <Class> [args], click <name>, type <name> <text>,
-// check <name>, tab <name> <index>, key escape, wait <seconds>, show, quit.
+// input and prints what happened. Commands: open <Class>[.<Method>] [args], click <name>, type <name> <text>,
+// check <name>, tab <name> <index>, scroll <name> <y>, key escape, wait <seconds>, show, quit.
 using System;
 using System.IO;
 using UnityEngine;
@@ -25,6 +25,7 @@ public static class Program
                     case "type": host.Type(words[1], words.Length > 2 ? words[2] : ""); break;
                     case "check": host.Check(words[1]); break;
                     case "tab": host.Tab(words[1], int.Parse(words[2])); break;
+                    case "scroll": host.Scroll(words[1], float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture)); break;
                     case "key": host.Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
                     case "wait": host.Wait(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); break;
                     case "show": Console.Write(host.Show()); break;

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
+using CommonExtensions;
 
 /// <summary>
 /// 充值界面
@@ -853,6 +854,16 @@ public class ChargeUIHandle : MonoBehaviour
 
 public class OrderItemProperty
 {
+	// Keys of a pack's fields in the order price table.
+	public string MSG_ITEM_NAME = "item_name";
+	public string MSG_GOLD_COUNT = "gold_count";
+	public string MSG_PLUS_COUNT = "plus_count";
+	public string MSG_ORDER_MODE = "order_mode";
+	public string MSG_FIRST_CHARGE = "first_charge";
+	public string MSG_ITEM_PRICE = "item_price";
+	public string MSG_PRODUCT_ID = "product_id";
+	public string MSG_ITEM_TYPE = "item_type";
+
 	public int ItemId;
 	public string ItemName;
 	/// <summary>

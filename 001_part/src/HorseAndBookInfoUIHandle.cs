@@ -576,7 +576,7 @@ public class HorseAndBookInfoUIHandle : MonoBehaviour
     /// <summary>
     /// Silver needed to pour addExp into the item. Each level costs exp × rate for that level, and
     /// the first level counts only the exp still missing. Exp past TopLevel costs nothing. The walk
-    /// starts from the item's stored Level and CurExp. Example: level 2 with CurExp 10, where level
+    /// starts from the window's level and exp. Example: level 2 with CurExp 10, where level
     /// 2 needs 50 at rate 3 and level 3 needs 80 at rate 4. An addExp of 100 then costs 40×3 + 60×4
     /// = 360.
     /// </summary>
@@ -585,9 +585,9 @@ public class HorseAndBookInfoUIHandle : MonoBehaviour
         {
             var cost = 0;
             var rarity = thisItemProperty.Config.rarity;
-            var level = thisItemProperty.Level;
+            var level = AdjustCurLevel;
             var topLevel = level;
-            var curExp = thisItemProperty.CurExp;
+            var curExp = AdjustCurExp;
             while (addExp > 0 && topLevel < _itemProperty.TopLevel)
             {
                 var fullExp = DataInterface.JTalismanUpgradeCost.GetExp(_subType, rarity, topLevel) - curExp;

@@ -126,7 +126,7 @@ public class HorseAndBookRefineHandle : MonoBehaviour {
                 costItem.Text = string.Empty;
             }
         }
-        afterAttr.Text = StrDict.GetStr("talisman_refine_level")+(level+1)+"\n"+attrName+": "+GetAttr(subtype,level)+"\n"+attrName2+": "+GetAttr2(subtype,level);
+        afterAttr.Text = StrDict.GetStr("talisman_refine_level")+(level+1)+"\n"+attrName+": "+GetAttr(subtype,level+1)+"\n"+attrName2+": "+GetAttr2(subtype,level+1);
         // Shows each gain as next minus current, e.g. 120 at level+1 and 100 now give "(+20)".
         attrChange.Text = "\n(+" + (GetAttr(subtype, level + 1) - GetAttr(subtype, level)) + ")\n(+" + (GetAttr2(subtype, level + 1) - GetAttr2(subtype, level)) + ")";
         costLabel.Text = GetRefineCostSilver(subtype,level).ToString();
@@ -161,7 +161,7 @@ public class HorseAndBookRefineHandle : MonoBehaviour {
                 return;
             }
         } else {
-            if (GameData.GetItemCountByType(typeID) < GetRefineCost(subtype,level)) {
+            if (GameData.GetItemCountByType(typeID) - 1 < GetRefineCost(subtype,level)) {
                 CommonUtil.DisplayHint(string.Format(StrDict.GetStr("shop_buy_tip1"),CommonUtil.GetObjectName(5, typeID)));
                 return;
             }

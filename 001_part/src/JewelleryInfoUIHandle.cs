@@ -736,6 +736,7 @@ public class JewelleryInfoUIHandle : MonoBehaviour
         }
         else
         {
+            dfMgr = dfGUIManager.ActiveManagers.LastOrDefault();
             var mainCtl = rootGo.GetdfControl();
             bkgCtl = mainCtl.AddPrefabConcentric("UIPanel/GreyBackGound");
             ctl = mainCtl.AddPrefabConcentricY("UIPanel/PackagePrefab/JewlleryBasicPanel_fixed_backup", 170);

@@ -54,7 +54,7 @@ public class LouLanScrollItemUIHandle:MonoBehaviour{
             var player = go.FindCtl("Name") as dfLabel;
             player.SetText(_louLanTopInfo.Name);
             var union = go.FindCtl("Union") as dfLabel;
-            union.SetText(_louLanTopInfo.Name);//工会
+            union.SetText(_louLanTopInfo.Union);//工会
             var level = go.FindCtl("Level") as dfLabel;
             level.SetText("Lv" + _louLanTopInfo.Level);
             var point = go.FindCtl("Point") as dfLabel;

@@ -136,7 +136,7 @@ public class ResolveConfirmUIHandle : MonoBehaviour
         dfGUIManager manager = rootGo.GetComponent<dfGUIManager>();
         if (manager)
         {
-            GameObject confirmPrefab = "UIPanel/LianhunUI/confirm_panel".Create();
+            GameObject confirmPrefab = ResourceManager.Instance.LoadResource("UIPanel/LianhunUI/confirm_panel") as GameObject;
             guiCtl = manager.AddPrefab(confirmPrefab);
         }
         else

@@ -22,6 +22,12 @@ public class ThirdPartyAPI : MonoBehaviour {
 		//支付信息实体，用于爱贝支付的自检
 		public static PayInfo lastPayInfo;
 		public static int platformFlag = 0;
+		// The channels whose charge screen pays its own way: the YYB balance, or the App Store.
+		public enum TestPlatformFlag {
+				YouYiBao_Android = (int)PlatformType.PLATFORM_YYB,
+				YouYiBao_IOS = (int)PlatformType.PLATFORM_IOS_QQ,
+				APPSTORE = (int)PlatformType.PLATFORM_DRASALIA_IOS,
+		}
 		//支付平台调试开关及平台静态变量
 		public static bool SDK_DEBUG = false;
 		private static Dictionary<string, string> productIds = null;
@@ -113,6 +119,7 @@ public class ThirdPartyAPI : MonoBehaviour {
 				// and their method names. Renaming either stops them arriving.
 				GameObject gameObject = new GameObject ("ThirdParty");
 				ThirdPartyAPI api = gameObject.AddComponent<ThirdPartyAPI> ();
+				_wrInstance = new WeakReference (api);
 				// Starts the SDK chain: SDK_setDebug, then onSetDebugCallback with "0", then
 				// startInit. Init never starts if the debug callback reports anything else.
 				setDebugAndInit ();
@@ -1192,7 +1199,7 @@ public class ThirdPartyAPI : MonoBehaviour {
 	/// </summary>
 	private void closeGameCallback(string str) {
 		exitGame.transform.Find("MessageBox/Panel_back/ButtonOk").GetComponent<dfControl>().Click -= CloseGame;
-		exitGame.transform.Find("MessageBox/Panel_back/ButtonOk").GetComponent<dfControl>().Click -= Cancel;
+		exitGame.transform.Find("MessageBox/Panel_back/ButtonCancel").GetComponent<dfControl>().Click -= Cancel;
 		Application.Quit ();
 	}
 
@@ -1212,13 +1219,13 @@ public class ThirdPartyAPI : MonoBehaviour {
 						return;
 				}
 		exitGame.transform.Find("MessageBox/Panel_back/ButtonOk").GetComponent<dfControl>().Click -= CloseGame;
-		exitGame.transform.Find("MessageBox/Panel_back/ButtonOk").GetComponent<dfControl>().Click -= Cancel;
+		exitGame.transform.Find("MessageBox/Panel_back/ButtonCancel").GetComponent<dfControl>().Click -= Cancel;
 		Application.Quit ();
 	}
 
 	public void Cancel(dfControl control, dfMouseEventArgs mouseEvent) {
 		exitGame.transform.Find("MessageBox/Panel_back/ButtonOk").GetComponent<dfControl>().Click -= CloseGame;
-		exitGame.transform.Find("MessageBox/Panel_back/ButtonOk").GetComponent<dfControl>().Click -= Cancel;
+		exitGame.transform.Find("MessageBox/Panel_back/ButtonCancel").GetComponent<dfControl>().Click -= Cancel;
 		Destroy (exitGame.gameObject);
 		dfGUIManager.RefreshAll(true);
 	}
@@ -1245,9 +1252,9 @@ public class ThirdPartyAPI : MonoBehaviour {
 				// check is true again and a new one is made.
 				if(exitGame == null){
 						exitGame = Instantiate(ResourceManager.Instance.LoadResource("UIPanel/CommonPanel/ExitGame"))as GameObject;
+						exitGame.transform.Find("MessageBox/Panel_back/ButtonOk").GetComponent<dfControl>().Click += CloseGame;
+						exitGame.transform.Find("MessageBox/Panel_back/ButtonCancel").GetComponent<dfControl>().Click += Cancel;
 				}
-				exitGame.transform.Find("MessageBox/Panel_back/ButtonOk").GetComponent<dfControl>().Click += CloseGame;
-				exitGame.transform.Find("MessageBox/Panel_back/ButtonCancel").GetComponent<dfControl>().Click += Cancel;
 		}
 	}
 }

@@ -122,7 +122,7 @@ public class ZhuLuAttackHandler : MonoBehaviour {
 		// While purchases are still allowed, the next price is the gold_buy_fight_count entry at
 		// the number already bought. The index is clamped to the last entry: with 5 entries, a 7th
 		// purchase still costs arr[4].
-		if(GameData.roleProperty.BuyEliteFightCount <= maxCount)
+		if(GameData.roleProperty.BuyEliteFightCount < maxCount)
 		{
 			//还有购买次数
 			string text = "buyfightcount";	

@@ -208,15 +208,14 @@ public class Sangumaolu: MonoBehaviour
 
 			if (status == visitStatus.onGoing)
 			{
-				// For example, 125 seconds left shows as "2:5", because the seconds are not
-				// zero-padded.
+				// For example, 125 seconds left shows as "2:05".
 				long remainTime = visitStartTime + 300L  - curTime;
 
 				if (remainTime <= 0) {
 					status = visitStatus.finished;
 					Refresh();
 				} else {
-					countdown.Text = (remainTime / 60).ToString() + ":" + (remainTime % 60).ToString();
+					countdown.Text = (remainTime / 60).ToString() + ":" + (remainTime % 60).ToString("00");
 					//刷新heroBubble
 					if (refreshBubbleCountdown == 0) 
 					{

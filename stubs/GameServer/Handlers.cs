@@ -5,12 +5,30 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 
-internal static class Handlers
+internal static partial class Handlers
 {
     public static readonly Dictionary<eMsgEventID, Func<JObject, JObject, IEnumerable<JObject>>> Table =
         new Dictionary<eMsgEventID, Func<JObject, JObject, IEnumerable<JObject>>>
         {
             { eMsgEventID.eMsgEvent_LogOn, LogOn },
+            { eMsgEventID.eMsgReqJewellerUpGrade, JewellerUpGrade },
+            { eMsgEventID.eMsgEquipItemUpgradeReq, EquipItemUpgrade },
+            { eMsgEventID.ReqTalismanStrenghten, TalismanStrenghten },
+            { (eMsgEventID)1719, TalismanRefine },
+            { eMsgEventID.eMsgEquipChangeReq, EquipChange },
+            { eMsgEventID.eMsgResolveReq, Resolve },
+            { eMsgEventID.eMsgRevertReq, Revert },
+            { eMsgEventID.eMsgBuySilverReq, BuySilver },
+            { eMsgEventID.eMsgCoinBuySpecialNum, BuyFightCount },
+            { eMsgEventID.elite_fight_begin, EliteFightBegin },
+            { eMsgEventID.elite_fight_end, EliteFightEnd },
+            { eMsgEventID.eMsgPutGuardReq, PutGuard },
+            { eMsgEventID.gsSangumaoluData, SangumaoluData },
+            { eMsgEventID.gsSangumaoluVisit, SangumaoluVisit },
+            { eMsgEventID.gsSangumaoluBuy, SangumaoluBuy },
+            { eMsgEventID.eMsgLouLanTopList, LouLanTopList },
+            { eMsgEventID.MET_Order, Order },
+            { eMsgEventID.eMSG_YUENAN_CHARGE_CALLBACK, YuenanChargeCallback },
         };
 
     /// <summary>A reply to a request: request_type, response_type and the server's time.</summary>

@@ -3,8 +3,9 @@
 // hands out a current activity whose every Call is logged and recorded, and which answers the way
 // the platform would, through a message to the game's "ThirdParty" object delivered on the next
 // frame (as UnitySendMessage does): debug set and init answer "0" and then report the channel flag,
-// sign-in answers a local guest identity, sign-out answers "0". Billing always answers unpaid, unless
-// a test itself calls AnswerPaymentsAsPaidForTest.
+// sign-in (also through WeChat or QQ) and an account switch answer a local guest identity, sign-out
+// answers "0". Billing always answers unpaid (the App Store purchase, which has no order but a
+// product id, through its own callback), unless a test itself calls AnswerPaymentsAsPaidForTest.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -32,6 +33,9 @@ namespace UnityEngine
                 case "SDK_setDebug": Answer("onSetDebugCallback", "0"); break;
                 case "SDK_init": Answer("onInitCallback", "0"); Answer("onGetFlag", ChannelFlag); break;
                 case "SDK_login":
+                case "SDK_login_WX":
+                case "SDK_login_QQ":
+                case "SDK_switchAccount":
                     Answer("getIdCallback", "local-guest");
                     Answer("getNameCallback", "Guest");
                     Answer("getTokenCallback", "local-guest-token");
@@ -39,7 +43,7 @@ namespace UnityEngine
                     break;
                 case "SDK_logout": Answer("onLogoutCallback", "0"); break;
                 case "SDK_payment":
-                    bool appStore = args.Length > 0 && args[0] == null;
+                    bool appStore = args.Length > 7 && args[0] == null && args[7] != null;
                     if (appStore) Answer("OnIosPurchaseCallback", answerPaid ? "0" : "1");
                     else Answer("onPayResultCallback", answerPaid ? "0" : "1");
                     break;

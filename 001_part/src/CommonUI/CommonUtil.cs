@@ -21,16 +21,26 @@ public static class CommonUtil
     private const int TypeItemDebris = (int)ObjectType.EQUIPMENT_DEBRIS;
     private const int TypeGold = (int)eAwardType.GOLD;
     private const int TypeSilver = (int)eAwardType.SILVER;
+    /// <summary>A treasure's talent (names only), by effect id.</summary>
+    private const int TypeTalent = 100;
 
     /// <summary>Shows <paramref name="text"/> (a text key or a ready text) in a hint that goes away after HintSecs.</summary>
     public static void DisplayHint(string text)
+    {
+        DisplayHint(text, new Color32(255, 255, 255, 255));
+    }
+
+    /// <summary>Like DisplayHint, with the text in <paramref name="color"/>.</summary>
+    public static void DisplayHint(string text, Color32 color)
     {
         dfControl hint = GetDfControl(HintPath);
         if (hint == null)
         {
             return;
         }
-        hint.Find("HintLabel").SetText(text);
+        dfControl label = hint.Find("HintLabel");
+        label.SetText(text);
+        label.Color = color;
         Object.Destroy(hint.gameObject, HintSecs);
     }
 
@@ -125,6 +135,8 @@ public static class CommonUtil
                 return StrDict.GetStr("gold");
             case TypeSilver:
                 return StrDict.GetStr("silver");
+            case TypeTalent:
+                return StrDict.GetStr("object_name_" + objectType + "_" + typeId);
             default:
                 Debug.LogError("CommonUtil.GetObjectName: no name for object type " + objectType);
                 return string.Empty;
@@ -224,13 +236,21 @@ public static class CommonUtil
     }
 
     /// <summary>
-    /// The info screen of a treasure (talisman or jewellery) for <paramref name="enterType"/>
-    /// (1: catalogue), the player's item <paramref name="id"/> (0: none) and type id. The treasure
-    /// screens are not in this build yet, so it only logs the request.
+    /// The info screen of a treasure for <paramref name="enterType"/> (eEquipInfoEnterType, 1:
+    /// catalogue), the player's item <paramref name="id"/> (0: none) and type id: a talisman's
+    /// (horse or book), else a jewellery's.
     /// </summary>
     public static void InitItemInfoUIHandle(int enterType, long id, int typeId)
     {
-        Debug.Log("CommonUtil.InitItemInfoUIHandle: treasure info " + enterType + " " + id + " " + typeId);
+        int subType = ItemProperty.GetItemConfig(typeId).subType;
+        if (subType == (int)ItemSubType.Laozi || subType == (int)ItemSubType.Taikong)
+        {
+            HorseAndBookInfoUIHandle.Create(null, enterType, id, typeId, (int)HorseAndBookInfoUIHandle.showTypeDef.detail);
+        }
+        else
+        {
+            JewelleryInfoUIHandleNew.Create(null, enterType, id, typeId, id == 0 ? null : GameData.itemList[id]);
+        }
     }
 
     public static string Strcat(string format, params object[] args)

@@ -70,8 +70,7 @@ public class MessageBoxUIHandle : MonoBehaviour
 
     private static void OpenCharge()
     {
-        // The charge screen (ChargeUIHandle.Create()) is not in the build yet.
-        Debug.Log("MessageBoxUIHandle: the charge screen is not in the build yet");
+        ChargeUIHandle.Create();
     }
 
     private void Init(string msgKey, string titleKey, string okKey, string cancelKey,

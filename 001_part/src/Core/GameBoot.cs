@@ -27,9 +27,13 @@ public class GameBoot : MonoBehaviour
         proxy.fightCallBackProxy = new FightCallbackProxy();
 
         new GameObject("UIRoot").AddComponent<dfGUIManager>();
+        ThirdPartyAPI.Create();
+        ThirdPartyAPI.PrepareEvents();
 
         Network.ConnectFromSetting(ServerPort);
         MsgHandler.RegistRequestFun(eMsgRequestType.eRequest_LogOn, OnLogin);
+        MsgHandler.UnRegistRequestFun(eMsgRequestType.eResEliteFightBegin, FightHandle.OnFightBegin);
+        MsgHandler.RegistRequestFun(eMsgRequestType.eResEliteFightBegin, FightHandle.OnFightBegin);
         var account = PlayerPrefs.GetString("account", "guest");
         Network.SendCommonMsg(eMsgEventID.eMsgEvent_LogOn, new Dictionary<string, object> { { "account", account } });
     }
@@ -44,6 +48,8 @@ public class GameBoot : MonoBehaviour
         }
         TimeUtil.ServerOffsetSecs = msg["server_time"].ToLong() - System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         GameData.Load(msg);
+        ChargeUIHandle.UpdateChargeFlag();
+        ServiceInfo.UpdateServiceInfo();
         LoginSetting.Login_Data.UserName = GameData.GetStringProperty("game_account");
         LoginSetting.Login_Data.LoginServer = Network.GetServerInfo();
         MainUIHandle.Create();

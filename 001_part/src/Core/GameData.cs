@@ -19,6 +19,8 @@ public static class GameData
     public static Dictionary<int, CortegeProperty> EquipCortegeList = new Dictionary<int, CortegeProperty>();
     /// <summary>The role's own hero.</summary>
     public static CortegeProperty roleCortege = new CortegeProperty();
+    /// <summary>The elite (ZhuLu) cities as they stand for the player, by city id.</summary>
+    public static Dictionary<int, CityData> cityList = new Dictionary<int, CityData>();
 
     public static int PlayerLevel { get { return roleProperty.Level; } }
 
@@ -41,6 +43,39 @@ public static class GameData
         if (login.ContainsKey("equip_cortege_list"))
             foreach (var kv in login["equip_cortege_list"].ToMsg()) EquipCortegeList[int.Parse(kv.Key)] = cortegeList[kv.Value.ToLong()];
         roleCortege = login.ContainsKey("role_cortege") ? cortegeList[login["role_cortege"].ToLong()] : new CortegeProperty();
+        cityList.Clear();
+        if (login.ContainsKey("city_list"))
+            foreach (var kv in login["city_list"].ToMsg()) cityList[int.Parse(kv.Key)] = CityData.FromMsg(int.Parse(kv.Key), kv.Value.ToMsg());
+        MsgHandler.UnRegistEventFun(eMsgEventID.PlayerDataUpdate, Update);
+        MsgHandler.RegistEventFun(eMsgEventID.PlayerDataUpdate, Update);
+    }
+
+    /// <summary>
+    /// Applies a push of what changed (eMsgEventID.PlayerDataUpdate, registered at login): role
+    /// properties, items and heroes sent whole (one already held is updated in place, so a screen
+    /// holding it sees the change), and the ids of the items and heroes that are gone.
+    /// </summary>
+    public static void Update(Dictionary<string, object> msg)
+    {
+        if (msg.ContainsKey("role_data"))
+            foreach (var kv in msg["role_data"].ToMsg()) roleProperty.roleData[int.Parse(kv.Key)] = kv.Value.ToInt();
+        if (msg.ContainsKey("item_list")) Merge(itemList, msg["item_list"], ItemProperty.FromMsg);
+        if (msg.ContainsKey("cortege_list")) Merge(cortegeList, msg["cortege_list"], CortegeProperty.FromMsg);
+        if (msg.ContainsKey("removed_items"))
+            foreach (object id in (List<object>)msg["removed_items"]) itemList.Remove(id.ToLong());
+        if (msg.ContainsKey("removed_corteges"))
+            foreach (object id in (List<object>)msg["removed_corteges"]) cortegeList.Remove(id.ToLong());
+    }
+
+    private static void Merge<T>(Dictionary<long, T> held, object sent, System.Func<long, Dictionary<string, object>, T, T> read) where T : class
+    {
+        foreach (var kv in sent.ToMsg())
+        {
+            long id = long.Parse(kv.Key);
+            T old;
+            held.TryGetValue(id, out old);
+            held[id] = read(id, kv.Value.ToMsg(), old);
+        }
     }
 
     /// <summary>How many items of the type the player has (the counts of stacks added up).</summary>

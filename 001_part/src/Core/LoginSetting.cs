@@ -21,4 +21,10 @@ public static class LoginSetting
         PlayerPrefs.SetString("password", password);
         PlayerPrefs.Save();
     }
+
+    /// <summary>Whether the channel is one of the CPS channels (PLATFORM_CPS up to PLATFORM_CPS + 99).</summary>
+    public static bool IsCpsPlatform(PlatformType platform)
+    {
+        return platform >= PlatformType.PLATFORM_CPS && (int)platform < (int)PlatformType.PLATFORM_CPS + 100;
+    }
 }

@@ -28,6 +28,17 @@ public class MainUIHandle : MonoBehaviour
         if (Instance == this) Instance = null;
     }
 
+    /// <summary>Leaves the main view for the login view (after the player signs out); a login view already up stays.</summary>
+    public static void ReturnToLoginUI()
+    {
+        if (Instance != null) Instance.gameObject.Destroy();
+        if (GameObject.Find("Login(Clone)") == null)
+        {
+            ViewController.ClearStack();
+            ViewController.CreateView(LoginUIHandle.ViewPath, null);
+        }
+    }
+
     /// <summary>Refreshes the daily tasks' red dot of the main view.</summary>
     public static void MeriHotDot()
     {

@@ -10,6 +10,15 @@ public class RoleProperty
     public const int PropGold = 8;
     public const int PropSilver = 9;
     public const int PropVipLevel = 10;
+    public const int PropTeamFightCapacity = 5;
+    public const int PropNextChargeGold = 40;
+    public const int PropFirstCharge = 41;
+    public const int PropMonthCardTime = 42;
+    public const int PropEliteCanFightCount = 60;
+    public const int PropBuyEliteFightCount = 61;
+    public const int PropStrength = 3;
+    public const int PropEnergy = 4;
+    public const int PropCurTitleID = 50;
 
     public long ID;
     public string Name = "";
@@ -21,6 +30,20 @@ public class RoleProperty
     public int GoldCoin { get { return Get(PropGold); } }
     public int SilverCoin { get { return Get(PropSilver); } }
     public int VipLevel { get { return Get(PropVipLevel); } }
+    public int TeamFightCapacity { get { return Get(PropTeamFightCapacity); } }
+    /// <summary>Gold still to charge for the next VIP level.</summary>
+    public int NextChargeGold { get { return Get(PropNextChargeGold); } }
+    /// <summary>Charged packs: bit (pack id - 1) is set once that pack has been charged.</summary>
+    public int FirstCharge { get { return Get(PropFirstCharge); } }
+    /// <summary>When the month card runs out, in Unix seconds.</summary>
+    public int MonthCardTime { get { return Get(PropMonthCardTime); } }
+    /// <summary>Elite city fights left today, and fights bought today.</summary>
+    public int EliteCanFightCount { get { return Get(PropEliteCanFightCount); } }
+    public int BuyEliteFightCount { get { return Get(PropBuyEliteFightCount); } }
+    /// <summary>Stamina and energy points now, and the title worn (0: none).</summary>
+    public int Strength { get { return Get(PropStrength); } }
+    public int Energy { get { return Get(PropEnergy); } }
+    public int curTitleID { get { return Get(PropCurTitleID); } }
 
     public int Get(int propertyId)
     {

@@ -23,10 +23,10 @@ public static class TimeUtil
         return DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ServerOffsetSecs;
     }
 
-    /// <summary>The server's time of day in the game's time zone.</summary>
-    public static DateTime GetServerTime()
+    /// <summary>The server's time in the game's time zone, in seconds.</summary>
+    public static long GetServerTime()
     {
-        return DateTimeOffset.FromUnixTimeSeconds(GetLocalTime(GetServerStandardTimeStamp())).DateTime;
+        return GetLocalTime(GetServerStandardTimeStamp());
     }
 
     public static long GetLocalTime(long timeStamp)

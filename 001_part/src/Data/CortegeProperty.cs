@@ -41,9 +41,10 @@ public class CortegeProperty
         return CortegeConfig.FromConfig(typeId, row);
     }
 
-    public static CortegeProperty FromMsg(long id, Dictionary<string, object> msg)
+    /// <summary>The hero the server sent; into <paramref name="cortege"/> when given (an update of a hero held).</summary>
+    public static CortegeProperty FromMsg(long id, Dictionary<string, object> msg, CortegeProperty cortege = null)
     {
-        CortegeProperty cortege = new CortegeProperty();
+        if (cortege == null) cortege = new CortegeProperty();
         cortege.ID = id;
         cortege.typeID = msg["type_id"].ToInt();
         if (msg.ContainsKey("level")) cortege.Level = msg["level"].ToInt();

@@ -54,9 +54,11 @@ public class ItemProperty
         return config != null && config.propertyList.TryGetValue(propertyId, out value) ? value : 0f;
     }
 
-    public static ItemProperty FromMsg(long id, Dictionary<string, object> msg)
+    /// <summary>The item the server sent; into <paramref name="item"/> when given (an update of an item held).</summary>
+    public static ItemProperty FromMsg(long id, Dictionary<string, object> msg, ItemProperty item = null)
     {
-        ItemProperty item = new ItemProperty();
+        if (item == null) item = new ItemProperty();
+        item.itemData.Clear();
         item.ID = id;
         item.typeID = msg["type_id"].ToInt();
         if (msg.ContainsKey("count")) item.Count = msg["count"].ToInt();

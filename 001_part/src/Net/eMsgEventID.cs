@@ -16,6 +16,8 @@ public enum eMsgEventID
     CS_BindAccount = 1002,
     CS_ChangePassword = 1003,
     eMsgEventRegisterReal = 1004,
+    // Gift code (CommonInputUIHandle.ShowCouponInput); reply REQUEST_TYPE_PICKUP_COUPON_ServiceList_19.
+    CS_PickupCoupon = 1005,
 
     // Portrait (show type). The list push that answers ShowTypeGet arrives under the event id
     // (eMsgEventID)eMsgResponseType.ShowType = 1012, which no member here uses.
@@ -68,6 +70,18 @@ public enum eMsgEventID
     eMsgEquipItemUpgradeReq = 1501,
     ReqTalismanStrenghten = 1502,
     // 1719: talisman refine, sent as a raw number by HorseAndBookRefineHandle.
+    // Wear another item in a lineup slot (AllEquipList); reply eMsgRequestTypeEquipCortegeAttributesReset.
+    eMsgEquipChangeReq = 1503,
+    // The resolve altar: resolve the chosen heroes or items, revert one to its first state.
+    eMsgResolveReq = 1510,
+    eMsgRevertReq = 1511,
+    // Buy silver with gold (BuySilverUIHandle).
+    eMsgBuySilverReq = 1520,
+    // Put a hero to guard a ZhuLu city (AllCortegeList, OpenType.ChangeCityGuard); reply eResPutGuard.
+    eMsgPutGuardReq = 1603,
+
+    // Push of the player's data that changed (GameData.Update): role properties, items, heroes.
+    PlayerDataUpdate = 1020,
 
     // Elite city fights.
     eMsgCoinBuySpecialNum = 1600,
@@ -78,6 +92,9 @@ public enum eMsgEventID
     gsSangumaoluData = 1650,
     gsSangumaoluVisit = 1651,
     gsSangumaoluBuy = 1652,
+
+    // LouLan: the ranking and the prizes of its rank tiers (LouLanUIHandle).
+    eMsgLouLanTopList = 1660,
 
     // 1891, 1892, 1893: question list, submit question, submit reply, sent as raw numbers by
     // QuestionDataQuery.

@@ -68,13 +68,22 @@ public enum eMsgRequestType
     eMsgRequestTypeEquipItemUpgrade = 261,
     eMsgRequestTypeEquipCortegeAttributesReset = 262,
     eRequest_Talisman_Upgrade = 263,
+    eMsgRequestTypeResolve = 264,
+    eMsgRequestTypeRevert = 265,
+    eMsgRequestTypeBuySilver = 266,
 
     // Elite city fights and guards.
     eResEliteBuyFightCount = 280,
     eResPutGuard = 281,
+    // Replies to elite_fight_begin (the fight data, read by FightHandle) and elite_fight_end.
+    eResEliteFightBegin = 282,
+    eResEliteFightEnd = 283,
 
     // Hero visit.
     sangumaoluData = 290,
     sangumaoluVisit = 291,
     sangumaoluBuy = 292,
+
+    // LouLan ranking.
+    eResLouLanTopList = 295,
 }

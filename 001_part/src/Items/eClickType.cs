@@ -1,0 +1,5 @@
+/// <summary>The kind of screen a source list was opened from.</summary>
+public enum eClickType
+{
+    Talisman,
+}

@@ -1,0 +1,13 @@
+/// <summary>A payment handed to the platform SDK (the arguments of SDK_payment).</summary>
+public class PayInfo
+{
+    public string order;
+    public string name;
+    public string des;
+    public int count;
+    public double price;
+    public string cbUrl;
+    public int appServerId;
+    public string productId;
+    public string attach;
+}
