@@ -57,6 +57,7 @@ public class GameHost
             .FirstOrDefault() ?? throw new ArgumentException(className + " has no " + methodName + " for " + args.Length + " arguments");
         int next = 0;
         object[] values = create.GetParameters().Select(p => p.ParameterType == typeof(GameObject) ? MainView
+            : p.ParameterType == typeof(dfControl) ? MainView.GetComponent<dfControl>()
             : p.IsDefined(typeof(ParamArrayAttribute)) ? args.Skip(next).ToArray<object>()
             : next >= args.Length ? p.DefaultValue
             : p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[next++])
@@ -69,20 +70,27 @@ public class GameHost
 
     static bool Takes(MethodInfo m, int count)
     {
-        ParameterInfo[] ps = m.GetParameters().Where(p => p.ParameterType != typeof(GameObject)).ToArray();
+        ParameterInfo[] ps = m.GetParameters().Where(p => p.ParameterType != typeof(GameObject) && p.ParameterType != typeof(dfControl)).ToArray();
         bool rest = ps.Length > 0 && ps[ps.Length - 1].IsDefined(typeof(ParamArrayAttribute));
         return count >= ps.Count(p => !p.IsOptional && !p.IsDefined(typeof(ParamArrayAttribute))) && (rest || count <= ps.Length);
     }
 
-    /// <summary>The visible control whose name or path ends with the given name or path; the newest wins.</summary>
+    /// <summary>
+    /// The visible control whose name or path ends with the given name or path; the newest wins,
+    /// or with "#n" after it the n-th in the tree's order (1 up), for rows of the same name.
+    /// </summary>
     public dfControl Find(string nameOrPath)
     {
-        dfControl found = null;
+        int hash = nameOrPath.LastIndexOf('#');
+        int nth = hash > 0 ? int.Parse(nameOrPath.Substring(hash + 1)) : 0;
+        string name = hash > 0 ? nameOrPath.Substring(0, hash) : nameOrPath;
+        List<dfControl> found = new List<dfControl>();
         foreach (GameObject root in EngineHost.Roots())
             foreach (dfControl c in root.GetComponentsInChildren<dfControl>())
-                if (c.IsVisible && (c.name == nameOrPath || PathOf(c.transform).EndsWith("/" + nameOrPath)))
-                    found = c;
-        return found ?? throw new ArgumentException("no visible control " + nameOrPath);
+                if (c.IsVisible && (c.name == name || PathOf(c.transform).EndsWith("/" + name)))
+                    found.Add(c);
+        if (found.Count == 0 || nth > found.Count) throw new ArgumentException("no visible control " + nameOrPath);
+        return nth > 0 ? found[nth - 1] : found[found.Count - 1];
     }
     public T Find<T>(string nameOrPath) where T : dfControl { return (T)Find(nameOrPath); }
 

@@ -70,6 +70,7 @@ public class TalismanTests
     {
         using (GameRun run = new GameRun())
         {
+            run.Host.Open("EquipListUIHandle");
             run.Host.Open("HorseAndBookInfoUIHandle", "2", "20004", "1100001", "2");
             run.Host.Click("slot1");
             dfScrollPanel list = run.Host.Find<dfScrollPanel>("TFBasicMiddlePanel");
@@ -101,13 +102,15 @@ public class TalismanTests
             Assert.Contains("Progress [dfLabel] \"20/180(11.11%)\"", run.Host.Show());
             Assert.Equal(4, (int)Item(run, "20004")["level"]);
 
-            run.Host.Click("CloseBtn");
+            Assert.DoesNotContain("Level [dfLabel] \"5\"", run.Host.Show());
+            run.Host.Click("TalismanBasicPanel_fixed_backup/CloseBtn");
             Assert.Equal(5, (int)Item(run, "20004")["level"]);
             Assert.Equal(20, (int)Item(run, "20004")["cur_exp"]);
             Assert.Equal(19140, (int)run.Server.Player["role"]["role_data"]["9"]);
             for (int id = 20011; id <= 20017; id++) Assert.Null(Item(run, id.ToString()));
             Assert.Equal(5, GameData.itemList[20004].Level);
             Assert.DoesNotContain("TalismanBasicPanel", run.Host.Show());
+            Assert.Contains("Name [dfLabel] \"Swift Steed\"\n        Level [dfLabel] \"5\"", run.Host.Show().Replace("\r", ""));
         }
     }
 

@@ -583,7 +583,7 @@ public class Roulette : MonoBehaviour
         lastRewardWeekDay = System.Convert.ToInt32(TimeUtil.GetWeekDays(lastRewardTime));
         // A spin is refused if the last reward's weekday equals today's, or if the seventh digit
         // is set (all seven days used). Only the weekday is compared, not the full date.
-        if ((lastRewardTime != 0 && lastRewardWeekDay == TimeUtil.GetWeekDays(curTime)) || record[6] != 0)
+        if ((GameData.roleProperty.roleData[48] != 0 && lastRewardWeekDay == TimeUtil.GetWeekDays(curTime)) || record[6] != 0)
         {
             available = false;
             spinner.Find("spinnerBtn").IsGray = true;
@@ -682,6 +682,7 @@ public class Roulette : MonoBehaviour
         rewardFrame.IsGray = true;
         available = false;
         spinner.Find("spinnerBtn").IsGray = true;
+        HuoDongListUI._HotDot();
 
 
         // The banner number is the day number of this spin. It is the last used slot's day (i+1)
@@ -804,7 +805,7 @@ public class Roulette : MonoBehaviour
         // Dividing by 1000000 leaves the seventh digit, i.e. record[6] in Init. This keeps the
         // same rule as Init.
         record1 = record1 / 1000000;
-        if ((lastRewardTime != 0 && lastRewardWeekDay == TimeUtil.GetWeekDays(curTime)) || record1 != 0)
+        if ((GameData.roleProperty.roleData[48] != 0 && lastRewardWeekDay == TimeUtil.GetWeekDays(curTime)) || record1 != 0)
             return false;
         return true;
     }

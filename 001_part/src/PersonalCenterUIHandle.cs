@@ -43,6 +43,8 @@ public class PersonalCenterUIHandle : MonoBehaviour
             ctl.Click += CtlClickHandler;
             _clickCtls.Add(tag, ctl);
         }
+        btnLeft = _clickCtls[eCtlTags.Left];
+        btnRight = _clickCtls[eCtlTags.Right];
         lblAccount = gameObj.FindCtl("MainPanel/InnerPanel/AccountLabel") as dfLabel;
         rtxDesc2 = gameObj.FindCtl("MainPanel/InnerPanel/Desc2Label") as dfRichTextLabel;
         Init();

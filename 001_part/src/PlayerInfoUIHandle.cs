@@ -140,6 +140,7 @@ public class PlayerInfoUIHandle : GallaVanScriptBase
         sprShowType = go.FindCtl("MAIN_playerInfoPortrait") as dfSprite;
         sprVip1 = go.FindCtl("MAIN_playerInfovipIcon") as dfSprite;
         sprVip2 = go.FindCtl("MAIN_playerInfovipIcon2") as dfSprite;
+        NameSysIcon = go.FindCtl("MAIN_playerInfoNameSysIcon") as dfSprite;
 
         sprShowType.Tag = eCtlTags.ShowType;
         sprShowType.Click += CtlClickHandler;

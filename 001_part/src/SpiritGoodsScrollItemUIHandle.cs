@@ -230,6 +230,7 @@ public class SpiritGoodsScrollItemUIHandle : MonoBehaviour
             }
             else
             {
+                _items[i].SetVisible(true);
                 var goods = _goodsList[i];
                 var name = CommonUtil.GetObjectName(goods.objectType, goods.attachType);
 

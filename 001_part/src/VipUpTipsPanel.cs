@@ -114,7 +114,7 @@ public class VipUpTipsPanel : MonoBehaviour {
 			Count.Text = count.ToString();
 			Name2.Text = StrDict.GetStr("shop_buy_tip13");
 			var currentCslist = cslist[currentLevel.ToString()] as Dictionary<string, object>;
-			count =  Convert.ToInt32(currentCslist[6.ToString()]); 
+			count =  Convert.ToInt32(currentCslist[(_shopType == eShopType.ExploitShop ? 23 : 6).ToString()]); 
 			Panel1.RelativePosition = new Vector2(53, 32);
 			Name1.Text = CommonUtil.Strcat(StrDict.GetStr("shop_buy_tip15"),count, StrDict.GetStr("shop_buy_tip13"));
 			Panel2.IsVisible = true;

@@ -7,8 +7,8 @@ public class ZhenYingZhaoJiangPrizeUIHandle : MonoBehaviour
 {
     /// <summary>
     /// Icon1..Icon15 and Take1..Take15 must stay contiguous and in this order. Row tags are
-    /// computed as Icon1 + order and Take1 + order, and the range checks compare against the first
-    /// and last members.
+    /// computed as Icon1 + order - 1 and Take1 + order - 1, and the range checks compare against
+    /// the first and last members.
     /// </summary>
     enum eCtlTags
     {
@@ -169,10 +169,9 @@ public class ZhenYingZhaoJiangPrizeUIHandle : MonoBehaviour
         sprStamp.SetVisible(isTaken);
         ctlTake.SetGray(!canBeTaken);
 
-        // order must be 0..14. Example: order 2 gives Icon3 and Take3, while order 15 would give
-        // Take1 for the icon and a value past Take15 for the button.
-        var tagIcon = (eCtlTags)((int)eCtlTags.Icon1 + order);
-        var tagAttach = (eCtlTags)((int)eCtlTags.Take1 + order);
+        // Orders run from 1 to 15. Example: order 2 gives Icon2 and Take2.
+        var tagIcon = (eCtlTags)((int)eCtlTags.Icon1 + order - 1);
+        var tagAttach = (eCtlTags)((int)eCtlTags.Take1 + order - 1);
         sprIcon.Tag = tagIcon;
         // LuaTag carries the order back to the click handler as the _prizeList key.
         sprIcon.LuaTag = order;

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using DataInterface;
+using CommonExtensions;
 
 /// <summary>
 /// Event screen for the time-limited recruitment. Build it with the public Create(rootGo, rootGo2).
@@ -141,6 +142,7 @@ public class ZhenYingZhaoJiangUIHandle : MonoBehaviour
 			{ eCtlTags.Tip, "TopRight/Tip" },
 			{ eCtlTags.Recruit, "Bottom/Left/Recruit/Pay" },
 			{ eCtlTags.FreeRecruit, "Bottom/Left/Recruit/Free" },
+			{ eCtlTags.RushRecruit, "Bottom/Left/Recruit/Rush" },
 			{ eCtlTags.Prize, "Bottom/Right/Prize/Icon" },
 			{ eCtlTags.Take, "Bottom/Right/Prize/Take" },
 			{ eCtlTags.Detail, "Bottom/Right/Detail" },

@@ -33,10 +33,12 @@ internal static partial class Handlers
     private static void AddSilver(JObject player, int silver) { player["role"]["role_data"]["9"] = Silver(player) + silver; }
 
     /// <summary>A PlayerDataUpdate push of gold, silver, the items and heroes given whole, and those gone.</summary>
-    private static JObject ItemPush(JObject player, IEnumerable<string> items, IEnumerable<string> removedItems, IEnumerable<string> heroes = null, IEnumerable<string> removedHeroes = null)
+    private static JObject ItemPush(JObject player, IEnumerable<string> items, IEnumerable<string> removedItems,
+        IEnumerable<string> heroes = null, IEnumerable<string> removedHeroes = null)
     {
         JObject roleData = (JObject)player["role"]["role_data"];
-        JObject push = new JObject { ["event_id"] = (int)eMsgEventID.PlayerDataUpdate, ["role_data"] = new JObject { ["8"] = roleData["8"], ["9"] = roleData["9"] } };
+        JObject push = new JObject { ["event_id"] = (int)eMsgEventID.PlayerDataUpdate };
+        push["role_data"] = new JObject { ["8"] = roleData["8"], ["9"] = roleData["9"] };
         push["item_list"] = new JObject(items.Select(id => new JProperty(id, Items(player)[id].DeepClone())));
         push["removed_items"] = new JArray(removedItems.Select(long.Parse));
         push["cortege_list"] = new JObject((heroes ?? new string[0]).Select(id => new JProperty(id, player["cortege_list"][id].DeepClone())));
@@ -44,10 +46,14 @@ internal static partial class Handlers
         return push;
     }
 
-    /// <summary>Takes <paramref name="count"/> unworn items of the type (stacks or single ones) but <paramref name="except"/>; false, taking nothing, when there are fewer.</summary>
+    /// <summary>
+    /// Takes <paramref name="count"/> unworn items of the type (stacks or single ones) but
+    /// <paramref name="except"/>; false, taking nothing, when there are fewer.
+    /// </summary>
     private static bool TakeItems(JObject player, int typeId, int count, string except, List<string> changed, List<string> removed)
     {
-        List<JProperty> stacks = Items(player).Properties().Where(p => Field(p.Value, "type_id", 0) == typeId && p.Name != except && Field(p.Value, "equip_order", 0) == 0).ToList();
+        List<JProperty> stacks = Items(player).Properties()
+            .Where(p => Field(p.Value, "type_id", 0) == typeId && p.Name != except && Field(p.Value, "equip_order", 0) == 0).ToList();
         if (stacks.Sum(p => Field(p.Value, "count", 1)) < count) return false;
         foreach (JProperty p in stacks)
         {
@@ -71,9 +77,15 @@ internal static partial class Handlers
                 p.Value = (double)p.Value + (double)property[deltas[p.Name].ToString()] * levels;
     }
 
-    private static IEnumerable<JObject> JewellerUpGrade(JObject request, JObject player) { return UpgradeJewellery(request, player, eMsgRequestType.eRequFusion); }
+    private static IEnumerable<JObject> JewellerUpGrade(JObject request, JObject player)
+    {
+        return UpgradeJewellery(request, player, eMsgRequestType.eRequFusion);
+    }
 
-    private static IEnumerable<JObject> EquipItemUpgrade(JObject request, JObject player) { return UpgradeJewellery(request, player, eMsgRequestType.eMsgRequestTypeEquipItemUpgrade); }
+    private static IEnumerable<JObject> EquipItemUpgrade(JObject request, JObject player)
+    {
+        return UpgradeJewellery(request, player, eMsgRequestType.eMsgRequestTypeEquipItemUpgrade);
+    }
 
     /// <summary>One level for silver and hammers (config jewellery_upgrade_cost); refused (1) at the top level or when either is short.</summary>
     private static IEnumerable<JObject> UpgradeJewellery(JObject request, JObject player, eMsgRequestType replyType)

@@ -42,8 +42,12 @@ namespace UnityEngine
             if (target.destroyed) return;
             if (target is GameObject go)
             {
+                // As in Unity, the object's OnDestroy calls run before its children's, with its
+                // components and hierarchy still whole.
+                Component[] own = go.components.Where(c => !(c is Transform)).ToArray();
+                foreach (Component c in own) SendDestroyMessages(c);
                 foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-                foreach (Component c in go.components.ToArray()) if (!(c is Transform)) DestroyComponent(c);
+                foreach (Component c in own) c.destroyed = true;
                 go.transform.SetParentRaw(null);
                 go.transform.destroyed = true;
                 go.destroyed = true;
@@ -59,12 +63,17 @@ namespace UnityEngine
 
         static void DestroyComponent(Component c)
         {
+            SendDestroyMessages(c);
+            c.destroyed = true;
+        }
+
+        static void SendDestroyMessages(Component c)
+        {
             if (c is MonoBehaviour mb && mb.awoken)
             {
                 if (mb.enabled && mb.gameObject.activeInHierarchy) mb.CallMessage("OnDisable");
                 mb.CallMessage("OnDestroy");
             }
-            c.destroyed = true;
         }
 
         /// <summary>One frame: Start/Update/invokes/coroutines of every active behaviour, then due destroys.</summary>

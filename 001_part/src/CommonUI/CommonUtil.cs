@@ -45,7 +45,7 @@ public static class CommonUtil
     }
 
     /// <summary>The prize popup: the small one for up to three prizes, the large one for more.</summary>
-    public static void DisplayPrize(GameObject parent, List<PrizeTable> prizeList, string title)
+    public static void DisplayPrize(GameObject parent, List<PrizeTable> prizeList, string title = null)
     {
         if (prizeList == null || prizeList.Count == 0)
         {

@@ -21,6 +21,8 @@ public static class GameData
     public static CortegeProperty roleCortege = new CortegeProperty();
     /// <summary>The elite (ZhuLu) cities as they stand for the player, by city id.</summary>
     public static Dictionary<int, CityData> cityList = new Dictionary<int, CityData>();
+    /// <summary>When and for whom each event is open, from the login answer's huodong_config.</summary>
+    public static Dictionary<HuoDongType, HuoDongLimitData> HuoDongConfig = new Dictionary<HuoDongType, HuoDongLimitData>();
 
     public static int PlayerLevel { get { return roleProperty.Level; } }
 
@@ -46,6 +48,9 @@ public static class GameData
         cityList.Clear();
         if (login.ContainsKey("city_list"))
             foreach (var kv in login["city_list"].ToMsg()) cityList[int.Parse(kv.Key)] = CityData.FromMsg(int.Parse(kv.Key), kv.Value.ToMsg());
+        HuoDongConfig.Clear();
+        if (login.ContainsKey("huodong_config"))
+            foreach (var kv in login["huodong_config"].ToMsg()) HuoDongConfig[(HuoDongType)int.Parse(kv.Key)] = HuoDongLimitData.FromMsg(kv.Value.ToMsg());
         MsgHandler.UnRegistEventFun(eMsgEventID.PlayerDataUpdate, Update);
         MsgHandler.RegistEventFun(eMsgEventID.PlayerDataUpdate, Update);
     }

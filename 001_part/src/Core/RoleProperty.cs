@@ -19,6 +19,18 @@ public class RoleProperty
     public const int PropStrength = 3;
     public const int PropEnergy = 4;
     public const int PropCurTitleID = 50;
+    public const int PropGrowupFoundationRecord = 70;
+    public const int PropZyzjChance = 71;
+    public const int PropZyzjFreePickTime = 72;
+    public const int PropExchangeRequestCount = 73;
+    public const int PropXylpHotDot = 74;
+    public const int PropClanID = 75;
+    public const int PropQianDaoTime = 76;
+    public const int PropDengJiLiBaoRecord = 77;
+    public const int PropChongZLJGold = 78;
+    public const int PropChongZLJRecord = 79;
+    public const int PropXiaoFeiLJGold = 80;
+    public const int PropXiaoFeiLJRecord = 81;
 
     public long ID;
     public string Name = "";
@@ -44,6 +56,25 @@ public class RoleProperty
     public int Strength { get { return Get(PropStrength); } }
     public int Energy { get { return Get(PropEnergy); } }
     public int curTitleID { get { return Get(PropCurTitleID); } }
+    /// <summary>The growth fund: bit 0 set once bought, bit i+1 once tier i is claimed.</summary>
+    public int GrowupFoundationRecord { get { return Get(PropGrowupFoundationRecord); } }
+    /// <summary>Faction recruit: picks left today, and when the last free pick was (Unix seconds).</summary>
+    public int ZyzjChance { get { return Get(PropZyzjChance); } }
+    public int ZyzjFreePickTime { get { return Get(PropZyzjFreePickTime); } }
+    /// <summary>How often the exchange page was asked for today.</summary>
+    public int ExchangeRequestCount { get { return Get(PropExchangeRequestCount); } }
+    /// <summary>The lucky wheel's red dot: 2 when it has a free turn.</summary>
+    public int XylpHotDot { get { return Get(PropXylpHotDot); } }
+    /// <summary>The player's family (0: none).</summary>
+    public int ClanID { get { return Get(PropClanID); } }
+    /// <summary>When the player last signed in for the day (Unix seconds, 0: never).</summary>
+    public int QianDaoTime { get { return Get(PropQianDaoTime); } }
+    /// <summary>Level gifts, charge and spend totals: bit i set once tier i is claimed; gold charged and spent in the events.</summary>
+    public int DengJiLiBaoRecord { get { return Get(PropDengJiLiBaoRecord); } }
+    public int ChongZLJGold { get { return Get(PropChongZLJGold); } }
+    public int ChongZLJRecord { get { return Get(PropChongZLJRecord); } }
+    public int XiaoFeiLJGold { get { return Get(PropXiaoFeiLJGold); } }
+    public int XiaoFeiLJRecord { get { return Get(PropXiaoFeiLJRecord); } }
 
     public int Get(int propertyId)
     {

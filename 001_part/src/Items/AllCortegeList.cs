@@ -37,6 +37,7 @@ public class AllCortegeList : ItemListUIHandleBase
 
     private void OnPutGuardResult(Dictionary<string, object> msg)
     {
+        WaitUIHandle.Stop();
         if (msg["response_type"].ToInt() == 0)
         {
             gameObject.Destroy();

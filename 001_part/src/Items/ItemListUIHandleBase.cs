@@ -10,7 +10,10 @@ public class ItemListUIHandleBase : MonoBehaviour
 
     public static ItemListUIHandleBase itemList;
 
-    /// <summary>Adds the view at <paramref name="path"/> centred on <paramref name="parent"/> (a GUI manager's object or a control's) with the screen T on it.</summary>
+    /// <summary>
+    /// Adds the view at <paramref name="path"/> centred on <paramref name="parent"/> (a GUI
+    /// manager's object or a control's) with the screen T on it.
+    /// </summary>
     protected static T Open<T>(GameObject parent, string path) where T : Component
     {
         dfGUIManager manager = parent.GetComponent<dfGUIManager>();

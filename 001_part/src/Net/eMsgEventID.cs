@@ -64,6 +64,8 @@ public enum eMsgEventID
     eZyzjPrize = eMsgZYZJGetAward,
     eMsgGGZJRefreshShopReq = 1430,
     eMsgGGZJBuyBuffReq = 1431,
+    // The GGZJ screen asks for its buff shop (GGZJMainHandle).
+    eMsgGGZJBuffShopReq = 1432,
 
     // Items.
     eMsgReqJewellerUpGrade = 1500,

@@ -62,6 +62,7 @@ public enum eMsgRequestType
     msg_request_zyzj_get_award = 252,
     eMsgGGZJRefreshShopRet = 255,
     eMsgGGZJBuyBuffRet = 256,
+    eMsgGGZJBuffShopRet = 257,
 
     // Items.
     eRequFusion = 260,

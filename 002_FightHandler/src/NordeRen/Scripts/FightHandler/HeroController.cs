@@ -12,7 +12,6 @@ namespace NordeRen.Scripts.FightHandler
     /// </summary>
     public class HeroController
     {
-        public int TypeID;
         public int Hp;
         public int MaxHp;
         public bool Dead;
@@ -46,14 +45,13 @@ namespace NordeRen.Scripts.FightHandler
         public HeroStateMachine Machine;
 
         /// <summary>
-        /// A hero from the server's fight data: type_id, hp, pos, range, speed, attack_speed,
+        /// A hero from the server's fight data: hp, pos, range, speed, attack_speed,
         /// front_swing, total_swing, max_power, attack (skill), (sp_list {"1".. : skill}),
         /// (main), (auto_sp). A skill is {id, damage, (style), (channel), (ai_type)}.
         /// </summary>
         public static HeroController FromMsg(Dictionary<string, object> msg)
         {
             HeroController hero = new HeroController();
-            hero.TypeID = msg["type_id"].ToInt();
             hero.Hp = hero.MaxHp = msg["hp"].ToInt();
             hero.GamePos = msg["pos"].ToFloat();
             hero.AttackRange = msg["range"].ToFloat();
