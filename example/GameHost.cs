@@ -25,18 +25,27 @@ public class GameHost
         EngineHost.Start(Path.Combine(AppContext.BaseDirectory, "Resources"), dataPath);
         GameBoot.ServerPort = serverPort;
         new GameObject("Boot").AddComponent<GameBoot>();
+        System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
+        while (!GameBoot.LoggedIn && watch.ElapsedMilliseconds < 5000) { Frames(1); System.Threading.Thread.Sleep(2); }
         Settle();
         if (!GameBoot.LoggedIn) throw new InvalidOperationException("no login answer from the game server");
     }
 
     public void Frames(int count) { for (int i = 0; i < count; i++) EngineHost.Step(FrameStep); }
 
-    /// <summary>Runs frames until no sent message is waiting for its answer, at most a few seconds of real time.</summary>
+    /// <summary>
+    /// Hands out what the server answers, a frame per message, until the line has been quiet for a
+    /// moment (at most a few seconds of real time); game time moves on only by those frames.
+    /// </summary>
     public void Settle()
     {
+        Frames(1);
         System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
-        do { Frames(1); System.Threading.Thread.Sleep(5); }
-        while (Network.Pending > 0 && watch.ElapsedMilliseconds < 2000);
+        while ((Network.QueuedCount > 0 || Network.MillisecondsSinceTraffic < 100) && watch.ElapsedMilliseconds < 3000)
+        {
+            if (Network.QueuedCount > 0) Frames(1);
+            else System.Threading.Thread.Sleep(2);
+        }
         Frames(1);
     }
     public void Wait(float seconds) { EngineHost.Run(seconds, FrameStep); }

@@ -17,12 +17,6 @@ internal static partial class Handlers
     /// <summary>The gold of a refresh token bought for a spirit shop refresh (the client's box says 20).</summary>
     private const int RefreshTokenGold = 20;
 
-    /// <summary>
-    /// The request type of a bare reply to a message that the shop push answers: no handler takes
-    /// it, it only tells the client that the message was answered.
-    /// </summary>
-    private const eMsgRequestType Answered = 0;
-
     private static JObject Shop(JObject player, string shop) { return (JObject)player[shop]; }
 
     /// <summary>A shop's state as the push <paramref name="eventId"/> that the client redraws from.</summary>
@@ -99,7 +93,6 @@ internal static partial class Handlers
     private static IEnumerable<JObject> MysteriousOpen(JObject request, JObject player)
     {
         yield return ShopPush(eMsgEventID.eMsg_SC_MYSTERIOUS_SHOP, Shop(player, "mysterious_shop"));
-        yield return Reply(Answered, 0);
     }
 
     /// <summary>
@@ -125,7 +118,6 @@ internal static partial class Handlers
             yield return RoleDataPush(player, "8");
         }
         yield return ShopPush(eMsgEventID.eMsg_SC_MYSTERIOUS_SHOP, shop);
-        yield return Reply(Answered, 0);
     }
 
     private static IEnumerable<JObject> MysteriousExchange(JObject request, JObject player)

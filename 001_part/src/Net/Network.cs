@@ -29,7 +29,7 @@ public static class Network
     private static Thread _receiveThread;
     private static int _connection;
     private static bool _connected;
-    private static int _awaiting;
+    private static long _lastTraffic;
     private static ServerInfo _serverInfo;
     private static NetworkPump _pump;
 
@@ -38,13 +38,10 @@ public static class Network
         get { lock (_lock) return _connected; }
     }
 
-    /// <summary>
-    /// Sent messages whose reply (a message with "request_type") has not come yet, plus received
-    /// messages not yet handed to the handlers: while above 0, frames still have work coming.
-    /// </summary>
-    public static int Pending
+    /// <summary>Milliseconds since a line was last sent or received.</summary>
+    public static long MillisecondsSinceTraffic
     {
-        get { lock (_lock) return _awaiting + _received.Count; }
+        get { lock (_lock) return Environment.TickCount64 - _lastTraffic; }
     }
 
     /// <summary>Connects to the game server; false (and the error logged) when it cannot be reached.</summary>
@@ -73,7 +70,6 @@ public static class Network
             _writer.NewLine = "\n";
             _writer.AutoFlush = true;
             _connected = true;
-            _awaiting = 0;
             connection = ++_connection;
         }
         StreamReader reader = new StreamReader(stream, _utf8);
@@ -163,7 +159,7 @@ public static class Network
             try
             {
                 _writer.WriteLine(line);
-                _awaiting++;
+                _lastTraffic = Environment.TickCount64;
             }
             catch (Exception e)
             {
@@ -186,7 +182,6 @@ public static class Network
             _writer = null;
             _receiveThread = null;
             _connected = false;
-            _awaiting = 0;
             _connection++;
         }
         if (client == null) return;
@@ -207,7 +202,8 @@ public static class Network
         return taken;
     }
 
-    internal static int QueuedCount
+    /// <summary>Received messages not yet handed to the handlers.</summary>
+    public static int QueuedCount
     {
         get { return _received.Count; }
     }
@@ -233,7 +229,7 @@ public static class Network
                 lock (_lock)
                 {
                     if (connection != _connection) return;
-                    if (msg.ContainsKey("request_type") && _awaiting > 0) _awaiting--;
+                    _lastTraffic = Environment.TickCount64;
                     _received.Enqueue(new KeyValuePair<string, Dictionary<string, object>>(line, msg));
                 }
             }
@@ -246,7 +242,6 @@ public static class Network
         {
             if (connection != _connection) return;
             _connected = false;
-            _awaiting = 0;
         }
         Debug.Log("Network: the server closed the connection");
     }
