@@ -45,6 +45,24 @@ public class CoreJobsTests
         }
     }
 
+    [Fact]
+    public void AViewChangeShowsHowTheFightPowerMovedUnlessAScreenBlocksIt()
+    {
+        using (GameRun run = new GameRun())
+        {
+            GameData.roleProperty.roleData[RoleProperty.PropTeamFightCapacity] += 100;
+            FightPower.popBlockOn();
+            ViewController.CreateView(MainUIHandle.ViewPath, null);
+            run.Host.Frames(1);
+            Assert.DoesNotContain("HintPanel", run.Host.Show());
+
+            FightPower.popBlockOff();
+            ViewController.DestroyView();
+            run.Host.Frames(1);
+            Assert.Contains("\"Fight power +100\"", run.Host.Show());
+        }
+    }
+
     private class Screen : GallaVanScriptBase
     {
         public int calls;

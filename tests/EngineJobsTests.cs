@@ -8,7 +8,8 @@ public class ParticleAndAnimationTests
     [Fact]
     public void StartPlaysEachEffectOnceAndTheMenuEntriesSwitchLooping()
     {
-        EngineHost.Start(Path.Combine(Path.GetTempPath(), "pa-test"), Path.Combine(Path.GetTempPath(), "pa-test"));
+        string dir = Path.Combine(Path.GetTempPath(), "pa-test");
+        EngineHost.Start(dir, dir);
         GameObject effect = new GameObject("Effect");
         GameObject hidden = new GameObject("Hidden");
         hidden.transform.SetParent(effect.transform);

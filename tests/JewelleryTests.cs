@@ -3,7 +3,6 @@ using Xunit;
 [Collection("engine")]
 public class JewelleryTests
 {
-    /// <summary>Clicks the upgrade button once short of hammers, once short of silver and once at the top level.</summary>
     static void UpgradeStops(GameRun run, string button, string silverShown)
     {
         ItemProperty ip = GameData.itemList[20009];

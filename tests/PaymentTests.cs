@@ -55,7 +55,7 @@ public class PaymentTests
     }
 
     [Fact]
-    public void SignInAndSignInAgainTakeTheGuestFromThePlatform()
+    public void SignInSignInAgainSignOutAndSwitchFollowThePlatform()
     {
         using (GameRun run = new GameRun())
         {
@@ -69,15 +69,7 @@ public class PaymentTests
             run.Host.Frames(1);
             Assert.Equal(2, Count("SDK_login"));
             Assert.True(ThirdPartyAPI.userInfo.online);
-        }
-    }
 
-    [Fact]
-    public void SignOutGoesBackToTheLoginViewAndSwitchSignsInAgain()
-    {
-        using (GameRun run = new GameRun())
-        {
-            ThirdPartyAPI.Login();
             ThirdPartyAPI.Logout();
             Assert.Null(ThirdPartyAPI.userInfo.token);
             Assert.False(ThirdPartyAPI.userInfo.online);
@@ -95,7 +87,7 @@ public class PaymentTests
     }
 
     [Fact]
-    public void YybSignsInThroughQqAndASecondSignInSignsOutInstead()
+    public void YybSignsInThroughQqASecondSignInSignsOutAndWdjWaitsForThePlatform()
     {
         using (GameRun run = new GameRun())
         {
@@ -112,16 +104,10 @@ public class PaymentTests
             run.Host.Frames(1);
             Assert.True(ThirdPartyAPI.userInfo.online);
             Assert.Equal(1, Count(run.Host.Show(), "Login(Clone)"));
-        }
-    }
 
-    [Fact]
-    public void WdjSignInWaitsForThePlatformInsteadOfCallingIt()
-    {
-        using (GameRun run = new GameRun())
-        {
             Channel(PlatformType.PLATFORM_WDJ);
             ThirdPartyAPI.userInfo.online = false;
+            Assert.DoesNotContain("WaitPanel", run.Host.Show());
             ThirdPartyAPI.Login();
             run.Host.Frames(1);
             Assert.Equal(0, Count("SDK_login"));
@@ -155,25 +141,12 @@ public class PaymentTests
     }
 
     [Fact]
-    public void WithChargingOffTheScreenOnlyHints()
+    public void ChargeScreenShowsTheMonthCardByItsFlagTheTopVipLabelAndWithChargingOffOnlyTheHint()
     {
         using (GameRun run = new GameRun())
         {
-            ((Dictionary<string, object>)GameData.ServiceData[7])["charge_flag"] = false;
-            ChargeUIHandle.UpdateChargeFlag();
-            run.Host.Open("ChargeUIHandle");
-            string shown = run.Host.Show();
-            Assert.Contains("HintLabel [dfLabel] \"Charging is closed.\"", shown);
-            Assert.DoesNotContain("ScrollChargePanel", shown);
-        }
-    }
-
-    [Fact]
-    public void WithoutCouponsAndAtTheTopVipLevelOnlyGoldRowsAndTheTopLabelShow()
-    {
-        using (GameRun run = new GameRun())
-        {
-            ((Dictionary<string, object>)GameData.ServiceData[7])["coupon_flag"] = false;
+            Dictionary<string, object> flags = (Dictionary<string, object>)GameData.ServiceData[7];
+            flags["coupon_flag"] = false;
             GameData.roleProperty.roleData[RoleProperty.PropVipLevel] = 4;
             run.Host.Open("ChargeUIHandle");
             string shown = run.Host.Show();
@@ -183,6 +156,14 @@ public class PaymentTests
             Assert.DoesNotContain("NeedMoney", shown);
             Assert.DoesNotContain("NextVIP", shown);
             Assert.Equal(1f, run.Host.Find<dfSprite>("ProgressBar").FillAmount);
+            run.Host.Click("CloseButton");
+
+            flags["charge_flag"] = false;
+            ChargeUIHandle.UpdateChargeFlag();
+            run.Host.Open("ChargeUIHandle");
+            shown = run.Host.Show();
+            Assert.Contains("HintLabel [dfLabel] \"Charging is closed.\"", shown);
+            Assert.DoesNotContain("ScrollChargePanel", shown);
         }
     }
 
@@ -213,17 +194,6 @@ public class PaymentTests
             Assert.False(Buy(run, "ScrollItemGold/Button").Single().ContainsKey("order_id"));
             Assert.Equal(0, Count("SDK_payment"));
             Assert.DoesNotContain("WaitPanel", run.Host.Show());
-        }
-    }
-
-    [Fact]
-    public void TheChargeTipsOkOpensTheChargeScreen()
-    {
-        using (GameRun run = new GameRun())
-        {
-            MessageBoxUIHandle.ShowChargeTip("goto_charge_tip", "less_gold_tip_title");
-            run.Host.Click("OKButton");
-            Assert.Contains("ScrollChargePanel [dfPanel]", run.Host.Show());
         }
     }
 

@@ -23,7 +23,6 @@ public class PlayerInfoTests
         lock (run.Server.Player) return (string)run.Server.Player["password"];
     }
 
-    /// <summary>Question <paramref name="n"/> of the server's ticket <paramref name="ticket"/>.</summary>
     static string Ask(GameRun run, string ticket, string n)
     {
         lock (run.Server.Player) return (string)run.Server.Player["problem_list"][ticket]["detail"][n]["ask"];

@@ -53,7 +53,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void MysteriousShopShowsItsGoodsAndSellsOne()
+    public void MysteriousShopShowsItsGoodsRefusesWhatSilverOrGoldCannotPayAndSellsOne()
     {
         using (GameRun run = new GameRun())
         {
@@ -73,6 +73,16 @@ public class ShopTests
             Assert.Contains("ItemBasicPaopaoDesOneLabel [dfLabel] \"Copper Hammer\"", run.Host.Show());
             run.Host.Click("ItemBasicPaoPaoCloseBtn");
 
+            run.Host.Click("ExchangeBtn5");
+            Assert.Contains("HintLabel [dfLabel] \"Not enough gold\"", run.Host.Show());
+            run.Host.Click("ExchangeBtn4");
+            Assert.Contains("TextLabel [dfLabel] \"Not enough silver. Buy silver?\"", run.Host.Show());
+            run.Host.Click("OKButton");
+            shown = run.Host.Show();
+            Assert.Contains("BuySilverPanel", shown);
+            Assert.DoesNotContain("ExchangeTipsPanel", shown);
+            run.Host.Click("BuySilverPanel/CloseBtn");
+
             run.Host.Click("ExchangeBtn1");
             Assert.Contains("Price [dfLabel] \"Price: 5000 silver\"", run.Host.Show());
             run.Host.Click("SureBtn");
@@ -86,23 +96,6 @@ public class ShopTests
 
             run.Host.Click("MysteriousShop/CloseBtn");
             Assert.DoesNotContain("MysteriousShop", run.Host.Show());
-        }
-    }
-
-    [Fact]
-    public void MysteriousShopAsksToBuySilverWhenShortAndHintsWhenGoldIsShort()
-    {
-        using (GameRun run = new GameRun())
-        {
-            OpenMysteriousShop(run);
-            run.Host.Click("ExchangeBtn5");
-            Assert.Contains("HintLabel [dfLabel] \"Not enough gold\"", run.Host.Show());
-            run.Host.Click("ExchangeBtn4");
-            Assert.Contains("TextLabel [dfLabel] \"Not enough silver. Buy silver?\"", run.Host.Show());
-            run.Host.Click("OKButton");
-            string shown = run.Host.Show();
-            Assert.Contains("BuySilverPanel", shown);
-            Assert.DoesNotContain("ExchangeTipsPanel", shown);
         }
     }
 
@@ -140,14 +133,21 @@ public class ShopTests
     }
 
     [Fact]
-    public void VipTipAtTheTopLevelHasOnlyItsTextAndOneButton()
+    public void VipTipShowsTheExploitShopsOwnLimitsOrAtTheTopLevelOnlyItsTextAndOneButton()
     {
         using (GameRun run = new GameRun())
         {
+            VipUpTipsPanel.Create(eShopType.ExploitShop, run.Host.MainView, new BuyTipsItem(), null);
+            run.Host.Frames(1);
+            string shown = run.Host.Show();
+            Assert.Contains("Name1 [dfLabel] \"Your VIP level allows 3 refreshes a day. Raise it for more:\"", shown);
+            Assert.Contains("Count [dfLabel] \"4\"", shown);
+            run.Host.Click("CancelBtn");
+
             GameData.roleProperty.roleData[RoleProperty.PropVipLevel] = 4;
             VipUpTipsPanel.Create(eShopType.MysteriousShop, run.Host.MainView, new BuyTipsItem(), null);
             run.Host.Frames(1);
-            string shown = run.Host.Show();
+            shown = run.Host.Show();
             Assert.Contains("Name1 [dfLabel] \"You are at the top VIP level, with the most refreshes a day.\"", shown);
             Assert.DoesNotContain("Panel2", shown);
             Assert.DoesNotContain("SureBtn", shown);
@@ -157,20 +157,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void VipTipOfTheExploitShopShowsTheExploitShopLimits()
-    {
-        using (GameRun run = new GameRun())
-        {
-            VipUpTipsPanel.Create(eShopType.ExploitShop, run.Host.MainView, new BuyTipsItem(), null);
-            run.Host.Frames(1);
-            string shown = run.Host.Show();
-            Assert.Contains("Name1 [dfLabel] \"Your VIP level allows 3 refreshes a day. Raise it for more:\"", shown);
-            Assert.Contains("Count [dfLabel] \"4\"", shown);
-        }
-    }
-
-    [Fact]
-    public void SpiritShopBelowLevel16OnlyHints()
+    public void SpiritShopOnlyHintsBelowLevel16ElseSellsWhatTheSpiritPaysForOpensTheAltarAndRunsTheCallbackOnClose()
     {
         using (GameRun run = new GameRun())
         {
@@ -178,16 +165,10 @@ public class ShopTests
             string shown = OpenSpiritShop(run);
             Assert.Contains("HintLabel [dfLabel] \"Your level is too low.\"", shown);
             Assert.DoesNotContain("JianghunShop", shown);
-        }
-    }
+            Level(30);
 
-    [Fact]
-    public void SpiritShopSellsWhatTheSpiritPaysForOpensTheAltarAndRunsTheCallbackOnClose()
-    {
-        using (GameRun run = new GameRun())
-        {
             bool closed = false;
-            string shown = OpenSpiritShop(run, () => closed = true);
+            shown = OpenSpiritShop(run, () => closed = true);
             Assert.Contains("TipContent [dfRichTextLabel] \"Trade soul", shown);
             Assert.Contains("CTCount [dfLabel] \"250\"", shown);
             Assert.Contains("Name1 [dfLabel] \"Spear Captain Shard\"", shown);

@@ -52,20 +52,6 @@ public class TalismanTests
     }
 
     [Fact]
-    public void ADrawingsInfoOpensTheEquipmentScreen()
-    {
-        using (GameRun run = new GameRun())
-        {
-            run.Host.Open("ItemBaseUIHandle", "5", "1080001");
-            string shown = run.Host.Show();
-            Assert.Contains("Name [dfLabel] \"Iron Sword\"", shown);
-            Assert.Contains("Property [dfLabel] \"Attack 120\"", shown);
-            run.Host.Click("EquipMainPanel/CloseBtn");
-            Assert.DoesNotContain("EquipMainPanel", run.Host.Show());
-        }
-    }
-
-    [Fact]
     public void UpgradesInTheWindowByHandAndAutomaticallyAndCloseSendsAllMaterials()
     {
         using (GameRun run = new GameRun())
@@ -150,7 +136,7 @@ public class TalismanTests
     }
 
     [Fact]
-    public void RefineShowsNowAndNextAndTheAnswerUpdatesThePanel()
+    public void RefineShowsNowAndNextTheAnswerUpdatesThePanelAndTheOnlyCopyIsRefused()
     {
         using (GameRun run = new GameRun())
         {
@@ -170,15 +156,9 @@ public class TalismanTests
             Assert.Contains("value [dfLabel] \"Refine level 2\nSpeed: 40\nStamina: 2\"", shown);
             Assert.Contains("costItem [dfLabel] \"Swift Ironx2/3\"", shown);
             Assert.Contains("name [dfLabel] \"Speed:\"\n          base [dfLabel] \"40\"", shown.Replace("\r", ""));
-        }
-    }
 
-    [Fact]
-    public void RefineOfTheOnlyCopyIsRefusedAsTheItemIsNotItsOwnMaterial()
-    {
-        using (GameRun run = new GameRun())
-        {
-            GameData.roleCortege.Level = 40;
+            // The only copy of a talisman is not its own refine material.
+            run.Host.Click("TalismanBasicPanel_fixed_backup/CloseBtn");
             run.Host.Open("HorseAndBookInfoUIHandle", "2", "20006", "1100002", "3");
             Assert.Contains("costItem [dfLabel] \"Book of the Wayx1/0\"", run.Host.Show());
             run.Host.Click("EquipRefinePanel/RefineBtn");

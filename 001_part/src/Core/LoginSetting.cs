@@ -6,7 +6,6 @@ public static class LoginSetting
     public class LoginData
     {
         public string UserName = "";
-        public string Password = "";
         public ServerInfo LoginServer = new ServerInfo();
     }
 
@@ -16,7 +15,6 @@ public static class LoginSetting
     public static void BindAccount(string account, string password)
     {
         Login_Data.UserName = account;
-        Login_Data.Password = password;
         PlayerPrefs.SetString("account", account);
         PlayerPrefs.SetString("password", password);
         PlayerPrefs.Save();

@@ -6,7 +6,6 @@ using Newtonsoft.Json.Linq;
 /// </summary>
 public class CortegeConfig
 {
-    public int typeID;
     public string name = "";
     public string icon = "";
     public int quality;
@@ -16,7 +15,6 @@ public class CortegeConfig
     public static CortegeConfig FromConfig(int typeId, JObject row)
     {
         CortegeConfig config = new CortegeConfig();
-        config.typeID = typeId;
         config.name = (string)row["name"] ?? "";
         config.icon = (string)row["icon"] ?? "";
         config.quality = row["quality"].ToInt();

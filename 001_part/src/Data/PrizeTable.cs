@@ -7,7 +7,6 @@ public class PrizeTable
     public int objectType;
     public int attachType;
     public int attachCount;
-    public int attachLevel;
 
     public PrizeTable()
     {
@@ -18,6 +17,5 @@ public class PrizeTable
         this.objectType = objectType;
         this.attachType = attachType;
         this.attachCount = attachCount;
-        this.attachLevel = attachLevel;
     }
 }

@@ -33,11 +33,6 @@ public static class Network
     private static ServerInfo _serverInfo;
     private static NetworkPump _pump;
 
-    public static bool IsConnected
-    {
-        get { lock (_lock) return _connected; }
-    }
-
     /// <summary>Milliseconds since a line was last sent or received.</summary>
     public static long MillisecondsSinceTraffic
     {
