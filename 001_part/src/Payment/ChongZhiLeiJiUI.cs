@@ -20,9 +20,9 @@ public class ChongZhiLeiJiUI : MonoBehaviour
         return HuoDongTiers.AnyClaimable("leiji_chongzhi", "gold", GameData.roleProperty.ChongZLJGold, GameData.roleProperty.ChongZLJRecord);
     }
 
-    /// <summary>Refreshes the page's charge totals after a charge.</summary>
+    /// <summary>After a charge: the charge totals came with the server's data push; the red dots that rest on them are refreshed.</summary>
     public static void RequestChongZLJMsg()
     {
-        Debug.Log("ChongZhiLeiJiUI.RequestChongZLJMsg");
+        MainUIHandle.MainHotDot();
     }
 }
