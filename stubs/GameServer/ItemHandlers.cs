@@ -36,9 +36,7 @@ internal static partial class Handlers
     private static JObject ItemPush(JObject player, IEnumerable<string> items, IEnumerable<string> removedItems,
         IEnumerable<string> heroes = null, IEnumerable<string> removedHeroes = null)
     {
-        JObject roleData = (JObject)player["role"]["role_data"];
-        JObject push = new JObject { ["event_id"] = (int)eMsgEventID.PlayerDataUpdate };
-        push["role_data"] = new JObject { ["8"] = roleData["8"], ["9"] = roleData["9"] };
+        JObject push = RoleDataPush(player, "8", "9");
         push["item_list"] = new JObject(items.Select(id => new JProperty(id, Items(player)[id].DeepClone())));
         push["removed_items"] = new JArray(removedItems.Select(long.Parse));
         push["cortege_list"] = new JObject((heroes ?? new string[0]).Select(id => new JProperty(id, player["cortege_list"][id].DeepClone())));

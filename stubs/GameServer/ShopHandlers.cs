@@ -30,9 +30,8 @@ internal static partial class Handlers
     /// <summary>A PlayerDataUpdate push of gold, silver, spirit and the items changed or gone.</summary>
     private static JObject ShopDataPush(JObject player, List<string> changed, List<string> removed)
     {
-        JObject push = RoleDataPush(player, "8", "9", "27");
-        push["item_list"] = new JObject(changed.Select(id => new JProperty(id, Items(player)[id].DeepClone())));
-        push["removed_items"] = new JArray(removed.Select(long.Parse));
+        JObject push = ItemPush(player, changed, removed);
+        push["role_data"]["27"] = RoleData(player)["27"];
         return push;
     }
 
