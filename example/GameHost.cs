@@ -48,7 +48,7 @@ public class GameHost
         }
         Frames(1);
     }
-    public void Wait(float seconds) { EngineHost.Run(seconds, FrameStep); }
+    public void Wait(float seconds) { EngineHost.Run(seconds, FrameStep); Settle(); }
     public void Shutdown() { EngineHost.Shutdown(); }
 
     /// <summary>

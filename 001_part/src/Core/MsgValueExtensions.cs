@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -45,27 +44,12 @@ public static class MsgValueExtensions
         string s = value as string;
         if (s != null)
         {
-            s = s.Trim();
-            if (s.Length == 0)
-            {
-                return 0;
-            }
             long l;
-            if (long.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out l))
+            if (long.TryParse(s.Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out l))
             {
                 return l;
             }
-            double d;
-            if (double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
-            {
-                return (long)Math.Truncate(d);
-            }
-            bool b;
-            if (bool.TryParse(s, out b))
-            {
-                return b ? 1 : 0;
-            }
-            throw new FormatException("ToLong: \"" + s + "\" is not a number");
+            return (long)Math.Truncate(ParseNumber(s));
         }
         return Convert.ToInt64(value, CultureInfo.InvariantCulture);
     }
@@ -87,22 +71,7 @@ public static class MsgValueExtensions
         string s = value as string;
         if (s != null)
         {
-            s = s.Trim();
-            if (s.Length == 0)
-            {
-                return 0;
-            }
-            double d;
-            if (double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
-            {
-                return d;
-            }
-            bool b;
-            if (bool.TryParse(s, out b))
-            {
-                return b ? 1 : 0;
-            }
-            throw new FormatException("ToDouble: \"" + s + "\" is not a number");
+            return ParseNumber(s);
         }
         return Convert.ToDouble(value, CultureInfo.InvariantCulture);
     }
@@ -125,22 +94,7 @@ public static class MsgValueExtensions
         string s = value as string;
         if (s != null)
         {
-            s = s.Trim();
-            if (s.Length == 0)
-            {
-                return false;
-            }
-            bool b;
-            if (bool.TryParse(s, out b))
-            {
-                return b;
-            }
-            double d;
-            if (double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
-            {
-                return d != 0;
-            }
-            throw new FormatException("ToBool: \"" + s + "\" is not a flag");
+            return ParseNumber(s) != 0;
         }
         return Convert.ToDouble(value, CultureInfo.InvariantCulture) != 0;
     }
@@ -179,16 +133,14 @@ public static class MsgValueExtensions
         return null;
     }
 
-    /// <summary>Readable text of a value, for the log: dictionaries and lists as JSON, null as "null".</summary>
+    /// <summary>Readable text of a value, for the log: dictionaries, lists and JSON as JSON, null as "null".</summary>
     public static string ToMsgString(this object value)
     {
-        if (value is string)
+        if (value is IDictionary || value is IList || value is JToken)
         {
-            return (string)value;
+            return JsonConvert.SerializeObject(value);
         }
-        StringBuilder sb = new StringBuilder();
-        Write(sb, value, 0);
-        return sb.ToString();
+        return value == null ? "null" : Convert.ToString(value, CultureInfo.InvariantCulture);
     }
 
     /// <summary>Converts a JToken to plain values: objects to Dictionary&lt;string,object&gt;, arrays to List&lt;object&gt;, whole numbers to int (long when too big), other numbers to double.</summary>
@@ -232,6 +184,27 @@ public static class MsgValueExtensions
         }
     }
 
+    /// <summary>A number written as a string: "" is 0, "true"/"false" are 1/0.</summary>
+    private static double ParseNumber(string s)
+    {
+        s = s.Trim();
+        if (s.Length == 0)
+        {
+            return 0;
+        }
+        double d;
+        if (double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
+        {
+            return d;
+        }
+        bool b;
+        if (bool.TryParse(s, out b))
+        {
+            return b ? 1 : 0;
+        }
+        throw new FormatException("\"" + s + "\" is not a number");
+    }
+
     /// <summary>The plain value of a JValue; anything else as it is.</summary>
     private static object Unwrap(object value)
     {
@@ -241,88 +214,5 @@ public static class MsgValueExtensions
             return jv.Value;
         }
         return value;
-    }
-
-    private const int MaxDepth = 32;
-
-    private static void Write(StringBuilder sb, object value, int depth)
-    {
-        if (value == null)
-        {
-            sb.Append("null");
-            return;
-        }
-        if (depth > MaxDepth)
-        {
-            sb.Append("...");
-            return;
-        }
-        JToken token = value as JToken;
-        if (token != null)
-        {
-            sb.Append(token.ToString(Formatting.None));
-            return;
-        }
-        if (value is string)
-        {
-            WriteString(sb, (string)value);
-            return;
-        }
-        if (value is bool)
-        {
-            sb.Append((bool)value ? "true" : "false");
-            return;
-        }
-        if (value is Enum)
-        {
-            sb.Append(value.ToString());
-            return;
-        }
-        if (value is UnityEngine.Object)
-        {
-            sb.Append(value.ToString());
-            return;
-        }
-        if (value is IFormattable)
-        {
-            sb.Append(((IFormattable)value).ToString(null, CultureInfo.InvariantCulture));
-            return;
-        }
-        IDictionary dict = value as IDictionary;
-        if (dict != null)
-        {
-            sb.Append('{');
-            bool first = true;
-            foreach (DictionaryEntry entry in dict)
-            {
-                if (!first) sb.Append(',');
-                first = false;
-                WriteString(sb, Convert.ToString(entry.Key, CultureInfo.InvariantCulture));
-                sb.Append(':');
-                Write(sb, entry.Value, depth + 1);
-            }
-            sb.Append('}');
-            return;
-        }
-        IEnumerable list = value as IEnumerable;
-        if (list != null)
-        {
-            sb.Append('[');
-            bool first = true;
-            foreach (object item in list)
-            {
-                if (!first) sb.Append(',');
-                first = false;
-                Write(sb, item, depth + 1);
-            }
-            sb.Append(']');
-            return;
-        }
-        sb.Append(value.ToString());
-    }
-
-    private static void WriteString(StringBuilder sb, string s)
-    {
-        sb.Append(JsonConvert.ToString(s));
     }
 }

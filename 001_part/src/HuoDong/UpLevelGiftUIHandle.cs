@@ -1,4 +1,4 @@
-/// <summary>The level gifts page of the events screen: tiers of player level (config uplevel_gift).</summary>
+/// <summary>The level gifts page of the events screen: a blank view, its content is not part of this code.</summary>
 public static class UpLevelGiftUIHandle
 {
     public const string ViewPath = "UIPanel/HuoDong/UpLevelGiftPanel";

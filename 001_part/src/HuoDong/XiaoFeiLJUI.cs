@@ -1,4 +1,4 @@
-/// <summary>The spend-total page of the events screen: tiers of gold spent (config leiji_xiaofei).</summary>
+/// <summary>The spend-total page of the events screen: a blank view (its content is not part of this code), and its red dot.</summary>
 public static class XiaoFeiLJUI
 {
     public const string ViewPath = "UIPanel/HuoDong/XiaoFeiLJPanel";

@@ -1,18 +1,15 @@
-using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// Hands the messages received from the game server to the handlers registered for them: a reply
 /// (a message with "request_type") to the handlers of its request type, a push from the server (no
 /// "request_type") to the handlers of its "event_id". Several handlers may wait on one key; a handler
-/// may unregister itself or others while it is being called.
+/// may unregister itself or others while it is being called. Runs on the main loop only.
 /// </summary>
 public static class MsgHandler
 {
     public delegate void MsgEventHandler(Dictionary<string, object> msg);
 
-    private static readonly object _lock = new object();
     private static readonly Dictionary<eMsgRequestType, List<MsgEventHandler>> _requestHandlers = new Dictionary<eMsgRequestType, List<MsgEventHandler>>();
     private static readonly Dictionary<eMsgEventID, List<MsgEventHandler>> _eventHandlers = new Dictionary<eMsgEventID, List<MsgEventHandler>>();
 
@@ -38,97 +35,42 @@ public static class MsgHandler
 
     /// <summary>
     /// Calls the handlers of a received message, in the order they were registered. The handlers
-    /// called are those registered when the dispatch starts. An exception in one handler is logged
-    /// and the others still run.
+    /// called are those registered when the dispatch starts.
     /// </summary>
     public static void Dispatch(Dictionary<string, object> msg)
     {
-        if (msg == null) return;
-        MsgEventHandler[] handlers = null;
+        List<MsgEventHandler> list = null;
         object value;
         if (msg.TryGetValue("request_type", out value) && value != null)
         {
-            int requestType;
-            if (!ToInt(value, out requestType))
-            {
-                Debug.LogError("MsgHandler: bad request_type " + value);
-                return;
-            }
-            handlers = Snapshot(_requestHandlers, (eMsgRequestType)requestType);
+            _requestHandlers.TryGetValue((eMsgRequestType)value.ToInt(), out list);
         }
         else if (msg.TryGetValue("event_id", out value) && value != null)
         {
-            int eventId;
-            if (!ToInt(value, out eventId))
-            {
-                Debug.LogError("MsgHandler: bad event_id " + value);
-                return;
-            }
-            handlers = Snapshot(_eventHandlers, (eMsgEventID)eventId);
+            _eventHandlers.TryGetValue((eMsgEventID)value.ToInt(), out list);
         }
-        if (handlers == null) return;
-        foreach (MsgEventHandler handler in handlers)
-        {
-            try
-            {
-                handler(msg);
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-            }
-        }
+        if (list == null) return;
+        foreach (MsgEventHandler handler in list.ToArray()) handler(msg);
     }
 
     private static void Add<TKey>(Dictionary<TKey, List<MsgEventHandler>> table, TKey key, MsgEventHandler handler)
     {
-        if (handler == null) return;
-        lock (_lock)
+        List<MsgEventHandler> list;
+        if (!table.TryGetValue(key, out list))
         {
-            List<MsgEventHandler> list;
-            if (!table.TryGetValue(key, out list))
-            {
-                list = new List<MsgEventHandler>();
-                table[key] = list;
-            }
-            list.Add(handler);
+            list = new List<MsgEventHandler>();
+            table[key] = list;
         }
+        list.Add(handler);
     }
 
     /// <summary>Removes the handler's last registration for the key, as removing from a delegate does.</summary>
     private static void Remove<TKey>(Dictionary<TKey, List<MsgEventHandler>> table, TKey key, MsgEventHandler handler)
     {
-        if (handler == null) return;
-        lock (_lock)
-        {
-            List<MsgEventHandler> list;
-            if (!table.TryGetValue(key, out list)) return;
-            int index = list.LastIndexOf(handler);
-            if (index >= 0) list.RemoveAt(index);
-            if (list.Count == 0) table.Remove(key);
-        }
-    }
-
-    private static MsgEventHandler[] Snapshot<TKey>(Dictionary<TKey, List<MsgEventHandler>> table, TKey key)
-    {
-        lock (_lock)
-        {
-            List<MsgEventHandler> list;
-            return table.TryGetValue(key, out list) ? list.ToArray() : null;
-        }
-    }
-
-    private static bool ToInt(object value, out int result)
-    {
-        result = 0;
-        try
-        {
-            result = Convert.ToInt32(value);
-            return true;
-        }
-        catch (Exception)
-        {
-            return false;
-        }
+        List<MsgEventHandler> list;
+        if (!table.TryGetValue(key, out list)) return;
+        int index = list.LastIndexOf(handler);
+        if (index >= 0) list.RemoveAt(index);
+        if (list.Count == 0) table.Remove(key);
     }
 }

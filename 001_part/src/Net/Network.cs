@@ -4,7 +4,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
-using System.Numerics;
 using System.Text;
 using System.Threading;
 using Newtonsoft.Json;
@@ -250,40 +249,7 @@ public static class Network
         JToken token = JToken.ReadFrom(reader);
         JObject obj = token as JObject;
         if (obj == null) throw new FormatException("not a JSON object");
-        return (Dictionary<string, object>)FromJson(obj);
-    }
-
-    /// <summary>Objects become Dictionary&lt;string, object&gt;, arrays List&lt;object&gt;, whole numbers int (long when too big), other numbers double.</summary>
-    internal static object FromJson(JToken token)
-    {
-        switch (token.Type)
-        {
-            case JTokenType.Object:
-                Dictionary<string, object> dict = new Dictionary<string, object>();
-                foreach (JProperty p in ((JObject)token).Properties()) dict[p.Name] = FromJson(p.Value);
-                return dict;
-            case JTokenType.Array:
-                List<object> list = new List<object>();
-                foreach (JToken item in (JArray)token) list.Add(FromJson(item));
-                return list;
-            case JTokenType.Integer:
-                object value = ((JValue)token).Value;
-                if (value is BigInteger) return (double)(BigInteger)value;
-                long l = Convert.ToInt64(value);
-                if (l >= int.MinValue && l <= int.MaxValue) return (int)l;
-                return l;
-            case JTokenType.Float:
-                return Convert.ToDouble(((JValue)token).Value);
-            case JTokenType.String:
-                return (string)token;
-            case JTokenType.Boolean:
-                return (bool)token;
-            case JTokenType.Null:
-            case JTokenType.Undefined:
-                return null;
-            default:
-                return token.ToString();
-        }
+        return obj.ToMsg();
     }
 
     /// <summary>A value to send: JSON types as they are, anything else as its ToString().</summary>

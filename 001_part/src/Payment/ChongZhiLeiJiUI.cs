@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The cumulative-charge page of the activities screen: tiers of gold charged (config
-/// leiji_chongzhi). The page, its red-dot state and the refresh that the charge flow calls.
+/// The cumulative-charge page of the activities screen: a blank view (its content is not part of
+/// this code), its red-dot state and the refresh that the charge flow calls.
 /// </summary>
 public class ChongZhiLeiJiUI : MonoBehaviour
 {
