@@ -8,20 +8,12 @@ using UnityEngine;
 /// </summary>
 public static class GameObjectExtensions
 {
-    /// <summary>Layer numbers by name. Unity's built-in layers keep their numbers; the game's own layers follow.</summary>
+    /// <summary>The numbers of the game's layers that objects are put in by name.</summary>
     private static readonly Dictionary<string, int> _layers = new Dictionary<string, int>()
     {
-        { "Default", 0 },
-        { "TransparentFX", 1 },
-        { "Ignore Raycast", 2 },
-        { "Water", 4 },
-        { "UI", 5 },
         { "GUI", 8 },
         { "FightUI", 9 },
     };
-
-    private const int FirstFreeLayer = 10;
-    private const int LayerCount = 32;
 
     /// <summary>Loads the resource at <paramref name="path"/> and instantiates it; null when there is no such object.</summary>
     public static GameObject Create(this string path)
@@ -115,7 +107,7 @@ public static class GameObjectExtensions
         {
             return;
         }
-        SetLayer(go.transform, NameToLayer(layerName));
+        SetLayer(go.transform, _layers[layerName]);
     }
 
     public static void SetLocalPosition(this GameObject go, float x, float y, float z = 0f)
@@ -130,32 +122,6 @@ public static class GameObjectExtensions
             return;
         }
         go.transform.localPosition = pos;
-    }
-
-    /// <summary>The number of a layer name; a name met for the first time gets the next free number.</summary>
-    public static int NameToLayer(string layerName)
-    {
-        if (string.IsNullOrEmpty(layerName))
-        {
-            return 0;
-        }
-        int layer;
-        if (_layers.TryGetValue(layerName, out layer))
-        {
-            return layer;
-        }
-        layer = FirstFreeLayer;
-        while (_layers.ContainsValue(layer))
-        {
-            layer++;
-        }
-        if (layer >= LayerCount)
-        {
-            Debug.LogError("GameObjectExtensions: no free layer for " + layerName);
-            return 0;
-        }
-        _layers[layerName] = layer;
-        return layer;
     }
 
     private static void SetLayer(Transform t, int layer)
