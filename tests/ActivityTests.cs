@@ -268,7 +268,7 @@ public class ActivityTests
             run.Host.Click("Mask");
             Assert.DoesNotContain("RushShowPanel", run.Host.Show());
             Assert.Equal(100, GameData.roleProperty.GoldCoin);
-            Assert.Equal(9, GameData.roleProperty.ZyzjChance);
+            Assert.Equal(10, GameData.roleProperty.ZyzjChance);
 
             run.Host.Click("Prize/Take");
             Assert.Contains("Name1 [dfLabel] \"Silverx20000\"", run.Host.Show());
@@ -289,6 +289,17 @@ public class ActivityTests
             run.Host.Click("ActivityRulePanel/CloseBtn");
             run.Host.Click("Bkg/Close");
             Assert.DoesNotContain("ZhenYingZhaoJiang", run.Host.Show());
+
+            JToken role = Server(run, "role")["role_data"];
+            lock (run.Server.Player) { role["71"] = 9; role["72"] = 0; role["8"] = 360; }
+            GameData.roleProperty.roleData[RoleProperty.PropZyzjChance] = 9;
+            GameData.roleProperty.roleData[RoleProperty.PropGold] = 360;
+            run.Host.Open("HuoDongListUI");
+            Tab(run, "Faction Recruit");
+            run.Host.Click("Rush");
+            Assert.Contains("CostLabel [dfLabel] \"Cost: 360 gold\"", run.Host.Show());
+            run.Host.Click("OKButton");
+            Assert.Equal(0, GameData.roleProperty.ZyzjChance);
         }
     }
 

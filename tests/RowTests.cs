@@ -9,11 +9,12 @@ public class RowTests
     {
         using (GameRun run = new GameRun())
         {
+            lock (run.Server.Player) run.Server.Player["role"]["show_type"] = 110030001;
             run.Host.Open("LouLanUIHandle");
             string shown = run.Host.Show();
             Assert.Contains("backBoard [dfSprite] sprite=first_place_panel\n        RankSprite [dfSprite] sprite=z-1\n        Icon", shown);
             Assert.Contains("RankSprite [dfSprite] sprite=z-3", shown);
-            Assert.Contains("Rank [dfLabel] \"Rank 4\"\n        Icon [dfSprite] sprite=hero_110012000\n        Name [dfLabel] \"Guest\"\n        Union [dfLabel] \"Iron Gate\"\n        Level [dfLabel] \"Lv30\"\n        Point [dfLabel] \"5100\"", shown);
+            Assert.Contains("Rank [dfLabel] \"Rank 4\"\n        Icon [dfSprite] sprite=hero_110030001\n        Name [dfLabel] \"Guest\"\n        Union [dfLabel] \"Iron Gate\"\n        Level [dfLabel] \"Lv30\"\n        Point [dfLabel] \"5100\"", shown);
             Assert.Contains("Title [dfLabel] \"Ranks 2 to 10\"\n        Icon1 [dfSprite] sprite=silver2\n        Des1 [dfLabel] \"Silver\"\n        Count1 [dfLabel] \"50000\"", shown);
 
             run.Host.Click("Icon2");

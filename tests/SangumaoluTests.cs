@@ -61,6 +61,9 @@ public class SangumaoluTests
             shown = run.Host.Show();
             Assert.Contains("Name1 [dfLabel] \"Spear Captain+ Shardx10\"", shown);
             Assert.Contains("Name3 [dfLabel] \"Silverx5000\"", shown);
+            Assert.Equal(27, GameData.GetItemCountByType(1090016));
+            Assert.Equal(25000, GameData.roleProperty.SilverCoin);
+            lock (run.Server.Player) Assert.Equal(10, (int)run.Server.Player["debris_list"]["110020002"]);
             Assert.DoesNotContain("btnPanel", shown);
 
             run.Host.Click("Close");

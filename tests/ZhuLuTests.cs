@@ -1,3 +1,5 @@
+using System;
+using NordeRen.Scripts.FightHandler;
 using Xunit;
 
 [Collection("engine")]
@@ -31,7 +33,11 @@ public class ZhuLuTests
 
             run.Host.Click("attack_button");
             Assert.Equal(0, GameData.roleProperty.EliteCanFightCount);
+            FightController fight = null;
+            Action<int, int, int, string, FightController> end = FightHandle.endCallback;
+            FightHandle.endCallback = (result, id, damage, series, f) => { fight = f; end(result, id, damage, series, f); };
             run.Host.Wait(15);
+            Assert.Equal(3, fight.Attackers[1].ChannelDuration);
             Assert.Contains("Status [dfLabel] \"Held, no guard\"", run.Host.Show());
             Assert.Equal(CityStatus.NoGuard, GameData.cityList[2].status);
             lock (run.Server.Player) Assert.Equal(1, (int)run.Server.Player["city_list"]["2"]["status"]);

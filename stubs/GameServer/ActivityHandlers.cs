@@ -34,7 +34,7 @@ internal static partial class Handlers
         return JArray.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Config", name + ".json")));
     }
 
-    /// <summary>Gives a prize {object_type, attach_type, attach_count}: gold (11), silver (12), an item (5) or a hero (4).</summary>
+    /// <summary>Gives a prize {object_type, attach_type, attach_count}: gold (11), silver (12), an item (5), a hero (4) or a hero's debris (10, kept in debris_list by hero type).</summary>
     private static void Grant(JObject player, JToken prize, List<string> items, List<string> heroes)
     {
         JObject role = RoleData(player);
@@ -45,6 +45,11 @@ internal static partial class Handlers
             case 12: AddSilver(player, count); break;
             case 5: items.Add(NewEntry(Items(player), new JObject { ["type_id"] = prize["attach_type"], ["count"] = count })); break;
             case 4: heroes.Add(NewEntry((JObject)player["cortege_list"], new JObject { ["type_id"] = prize["attach_type"], ["level"] = 1 })); break;
+            case 10:
+                JObject debris = (JObject)player["debris_list"];
+                string hero = prize["attach_type"].ToString();
+                debris[hero] = ((int?)debris[hero] ?? 0) + count;
+                break;
         }
     }
 
@@ -198,7 +203,7 @@ internal static partial class Handlers
 
     /// <summary>
     /// flag 1 recruits one hero, flag 2 ten: the free pick when its wait is over (property 72 is its
-    /// time), the others for gold; each uses a pick of the day (71) and scores, reaching tiers.
+    /// time), the others for gold and a pick of the day (71) each; each hero scores, reaching tiers.
     /// Refused (1) without the picks or the gold.
     /// </summary>
     private static IEnumerable<JObject> ZyzjRush(JObject request, JObject player)
@@ -208,13 +213,14 @@ internal static partial class Handlers
         long now = Now();
         int picks = (int)request["flag"] == 2 ? 10 : 1;
         bool free = now - (int)role["72"] >= (int)player["service_data"]["10"]["free_wait_time"];
-        int gold = ZyzjCost * (free ? picks - 1 : picks);
-        if ((int)role["71"] < picks || (int)role["8"] < gold)
+        int paid = free ? picks - 1 : picks;
+        int gold = ZyzjCost * paid;
+        if ((int)role["71"] < paid || (int)role["8"] < gold)
         {
             yield return Reply(eMsgRequestType.msg_request_zyzj_get_data, 1);
             yield break;
         }
-        role["71"] = (int)role["71"] - picks;
+        role["71"] = (int)role["71"] - paid;
         role["8"] = (int)role["8"] - gold;
         if (free) role["72"] = now;
         if (gold > 0) zyzj["pay_count"] = (int)zyzj["pay_count"] + 1;

@@ -70,12 +70,12 @@ internal static partial class Handlers
         return reply;
     }
 
-    /// <summary>Log-in: the reply carries every top-level property of the player. A role without a create_time is new: created at this first log-in.</summary>
+    /// <summary>Log-in: the reply carries every top-level property of the player but the password hash and the gift codes. A role without a create_time is new: created at this first log-in.</summary>
     private static IEnumerable<JObject> LogOn(JObject request, JObject player)
     {
         if (player["role"]["create_time"] == null) player["role"]["create_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         JObject reply = Reply(eMsgRequestType.eRequest_LogOn, 0);
-        foreach (JProperty p in player.Properties()) reply[p.Name] = p.Value.DeepClone();
+        foreach (JProperty p in player.Properties()) if (p.Name != "password" && p.Name != "coupons") reply[p.Name] = p.Value.DeepClone();
         yield return reply;
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in of the game server, written for this project (not a rebuilt server): the answers of the
 // hero visit (player.json "sangumaolu"): its state, starting a visit for soul, claiming its reward,
 // buying another visit for gold. The stand-in keeps no clock for the visit: the client counts the
-// 300 seconds down, and a started visit can be claimed.
+// 300 seconds down, and a started visit can be claimed; its claim gives the reward of
+// "sangumaolu" (the visited hero's debris, an item and silver).
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -57,15 +58,16 @@ internal static partial class Handlers
             yield return Reply(eMsgRequestType.sangumaoluVisit, 1);
             yield break;
         }
+        JObject reward = (JObject)visit["reward"];
+        List<string> items = new List<string>(), heroes = new List<string>();
+        Grant(player, new JObject { ["object_type"] = 10, ["attach_type"] = visit["last_visit_type_id"], ["attach_count"] = reward["debris_count"] }, items, heroes);
+        Grant(player, new JObject { ["object_type"] = 5, ["attach_type"] = reward["item_type_id"], ["attach_count"] = reward["item_count"] }, items, heroes);
+        Grant(player, new JObject { ["object_type"] = 12, ["attach_type"] = 0, ["attach_count"] = reward["silver_count"] }, items, heroes);
         visit["last_visit_type_id"] = 0;
-        role["9"] = (int)role["9"] + 5000;
-        yield return RoleDataPush(player, "9");
+        yield return GrantPush(player, items, heroes);
         JObject reply = Reply(eMsgRequestType.sangumaoluVisit, 0);
         reply["type"] = 2;
-        reply["debris_count"] = 10;
-        reply["item_type_id"] = 1090016;
-        reply["item_count"] = 2;
-        reply["silver_count"] = 5000;
+        reply.Merge(reward);
         yield return reply;
     }
 

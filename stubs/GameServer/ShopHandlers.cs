@@ -45,7 +45,7 @@ internal static partial class Handlers
         }
     }
 
-    /// <summary>Adds what a goods holds: gold, silver or items (the shops sell stacking ones: onto the stack of their type, else a new one). The sample player keeps no debris.</summary>
+    /// <summary>Adds what a goods holds: gold, silver or items (the shops sell stacking ones: onto the stack of their type, else a new one). Debris are not given.</summary>
     private static void Give(JObject player, JObject row, List<string> changed)
     {
         int objectType = (int)row["ObjectType"], typeId = (int)row["AttachType"], count = (int)row["AttachCount"];

@@ -1,7 +1,8 @@
 // Stand-in of the game server, written for this project (not a rebuilt server): the answers of the
 // elite cities (ZhuLu): buying fights, beginning and ending a city fight, putting a guard. Role
 // properties that change go out first as a PlayerDataUpdate push. The fight data is built from
-// the player's lineup and a fixed set of defenders.
+// the player's lineup (a hero's special skills from its sp_list, if it has one) and the city's
+// defenders of its config (npc_list_str).
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -13,8 +14,6 @@ internal static partial class Handlers
     private static int _lastFightId;
     /// <summary>Gold of a purchase by the number bought before it (the last price repeats), as the client's gold_buy_fight_count.</summary>
     private static readonly int[] FightPrices = { 20, 40, 80 };
-    /// <summary>Hero types that defend every city.</summary>
-    private static readonly int[] CityDefenders = { 110020001, 110030001, 110012001, 110020002 };
 
     private static JObject RoleData(JObject player)
     {
@@ -63,16 +62,17 @@ internal static partial class Handlers
             JObject cortege = (JObject)player["cortege_list"][slot.Value.ToString()];
             int level = (int)cortege["level"];
             JObject hero = FightHero((int)cortege["type_id"], -attackers.Count, 100 + 10 * level, 20 + level);
+            if (cortege["sp_list"] != null) hero["sp_list"] = cortege["sp_list"].DeepClone();
             if ((long)slot.Value == (long)player["role_cortege"])
             {
                 hero["main"] = true;
                 hero["max_power"] = 300;
-                hero["sp_list"] = new JObject { ["1"] = new JObject { ["id"] = 11, ["damage"] = 40, ["style"] = 1, ["channel"] = 3 } };
             }
             attackers[slot.Name] = hero;
         }
         JObject defenders = new JObject();
-        foreach (int typeId in CityDefenders) defenders[(defenders.Count + 1).ToString()] = FightHero(typeId, 6 + defenders.Count, 150, 15);
+        string npcs = (string)GameConfig("elite_tollgate_city_config")[request["city_id"].ToString()]["npc_list_str"];
+        foreach (string typeId in npcs.Split('|')) defenders[(defenders.Count + 1).ToString()] = FightHero(int.Parse(typeId), 6 + defenders.Count, 150, 15);
         JObject reply = Reply(eMsgRequestType.eResEliteFightBegin, 0);
         reply["fight_id"] = ++_lastFightId;
         reply["attackers"] = attackers;
