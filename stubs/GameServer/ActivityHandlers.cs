@@ -29,11 +29,6 @@ internal static partial class Handlers
 
     private static long GameDay(long time) { return (time + ZoneSecs) / DaySecs; }
 
-    private static JArray GameConfigArray(string name)
-    {
-        return JArray.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Config", name + ".json")));
-    }
-
     /// <summary>Gives a prize {object_type, attach_type, attach_count}: gold (11), silver (12), an item (5), a hero (4) or a hero's debris (10, kept in debris_list by hero type).</summary>
     private static void Grant(JObject player, JToken prize, List<string> items, List<string> heroes)
     {
@@ -121,9 +116,9 @@ internal static partial class Handlers
             yield break;
         }
         task["status"] = 3;
-        JToken config = GameConfigArray("daily_task_prize")[(int)request["type"] - 1];
+        JToken config = GameConfig("daily_task_prize")[(int)request["type"] - 1];
         state["activeness"] = (int)state["activeness"] + (int)config["activeness"];
-        JArray chests = GameConfigArray("weekly_prize");
+        JArray chests = (JArray)GameConfig("weekly_prize");
         for (int i = 0; i < chests.Count; i++)
         {
             JToken chest = state["weekly"][(i + 1).ToString()];
@@ -143,7 +138,7 @@ internal static partial class Handlers
             yield break;
         }
         weekly[type] = 3;
-        foreach (JObject line in DailyPrizes(player, GameConfigArray("weekly_prize")[int.Parse(type) - 1], eMsgRequestType.REQ_GET_WEEKLY_PRIZE, request["type"])) yield return line;
+        foreach (JObject line in DailyPrizes(player, GameConfig("weekly_prize")[int.Parse(type) - 1], eMsgRequestType.REQ_GET_WEEKLY_PRIZE, request["type"])) yield return line;
     }
 
     /// <summary>Gives the prize_list of the config row: the push, then the reply.</summary>

@@ -17,9 +17,10 @@ internal static partial class Handlers
     /// <summary>The silver a resolved hero or item, or a revert, gives.</summary>
     private const int ResolveSilver = 1000;
 
-    private static JObject GameConfig(string name)
+    /// <summary>A config table of the client's Resources/Config, read as the client reads it.</summary>
+    private static JToken GameConfig(string name)
     {
-        return JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Config", name + ".json")));
+        return JToken.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Config", name + ".json")));
     }
 
     private static JObject Items(JObject player) { return (JObject)player["item_list"]; }
@@ -68,7 +69,7 @@ internal static partial class Handlers
     private static void AddLevelGains(JObject item, int levels)
     {
         if (levels == 0) return;
-        JObject deltas = GameConfig("talisman_final_delta_property");
+        JObject deltas = (JObject)GameConfig("talisman_final_delta_property");
         JObject property = (JObject)ItemRow(item)["property"];
         foreach (JProperty p in ((JObject)item["item_data"]).Properties())
             if (deltas[p.Name] != null && property[deltas[p.Name].ToString()] != null)
@@ -231,7 +232,7 @@ internal static partial class Handlers
         else
         {
             JObject item = (JObject)Items(player)[id];
-            JObject bases = GameConfig("talisman_final_base_property");
+            JObject bases = (JObject)GameConfig("talisman_final_base_property");
             JObject property = (JObject)ItemRow(item)["property"];
             item["level"] = 1;
             item["cur_exp"] = 0;
@@ -246,7 +247,7 @@ internal static partial class Handlers
     /// <summary>Silver for gold at the price of the config buy_silver; refused (1) when the gold is short.</summary>
     private static IEnumerable<JObject> BuySilver(JObject request, JObject player)
     {
-        JObject price = GameConfig("buy_silver");
+        JObject price = (JObject)GameConfig("buy_silver");
         JObject roleData = (JObject)player["role"]["role_data"];
         if ((int)roleData["8"] < (int)price["gold"])
         {

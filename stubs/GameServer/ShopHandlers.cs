@@ -38,7 +38,7 @@ internal static partial class Handlers
     /// <summary>Deal number <paramref name="deal"/> into the goods list: <paramref name="count"/> rows of the goods table from row deal × count on (round), as orders from <paramref name="first"/>.</summary>
     private static void Deal(JObject goodsList, string table, int deal, int first, int count)
     {
-        List<string> types = GameConfig(table).Properties().Select(p => p.Name).ToList();
+        List<string> types = ((JObject)GameConfig(table)).Properties().Select(p => p.Name).ToList();
         for (int i = 0; i < count; i++)
         {
             goodsList[(first + i).ToString()] = new JObject { ["order"] = first + i, ["type_id"] = int.Parse(types[(deal * count + i) % types.Count]), ["sold_out"] = false };

@@ -12,8 +12,6 @@ internal static partial class Handlers
     private const string EliteCanFightCount = "60";
     private const string BuyEliteFightCount = "61";
     private static int _lastFightId;
-    /// <summary>Gold of a purchase by the number bought before it (the last price repeats), as the client's gold_buy_fight_count.</summary>
-    private static readonly int[] FightPrices = { 20, 40, 80 };
 
     private static JObject RoleData(JObject player)
     {
@@ -28,12 +26,13 @@ internal static partial class Handlers
         return new JObject { ["event_id"] = (int)eMsgEventID.PlayerDataUpdate, ["role_data"] = data };
     }
 
-    /// <summary>One more fight for gold, up to the VIP level's purchases (column 12 of ServiceData table 1).</summary>
+    /// <summary>One more fight for gold (gold_buy_fight_count by the number bought before it, the last price repeating), up to the VIP level's purchases (column 12 of ServiceData table 1).</summary>
     private static IEnumerable<JObject> BuyFightCount(JObject request, JObject player)
     {
         JObject role = RoleData(player);
         int bought = (int?)role[BuyEliteFightCount] ?? 0;
-        int price = FightPrices[Math.Min(bought, FightPrices.Length - 1)];
+        JArray prices = (JArray)GameConfig("gold_buy_fight_count");
+        int price = (int)prices[Math.Min(bought, prices.Count - 1)];
         int cap = (int)player["service_data"]["1"][role["10"].ToString()]["12"];
         if (bought >= cap || (int)role["8"] < price)
         {
