@@ -60,13 +60,13 @@ public class PaymentTests
         using (GameRun run = new GameRun())
         {
             ThirdPartyAPI.Login();
-            run.Host.Frames(1);
+            run.Host.Settle();
             Assert.True(ThirdPartyAPI.userInfo.online);
             Assert.Equal("local-guest", ThirdPartyAPI.userInfo.userId);
             Assert.Equal("local-guest-token", ThirdPartyAPI.userInfo.token);
 
             ThirdPartyAPI.LoginAgain();
-            run.Host.Frames(1);
+            run.Host.Settle();
             Assert.Equal(2, Count("SDK_login"));
             Assert.True(ThirdPartyAPI.userInfo.online);
 
@@ -79,10 +79,12 @@ public class PaymentTests
             Assert.DoesNotContain("MainView", shown);
 
             ThirdPartyAPI.SwitchAccount();
-            run.Host.Frames(1);
+            run.Host.Settle();
             Assert.Equal(1, Count("SDK_switchAccount"));
             Assert.True(ThirdPartyAPI.userInfo.online);
-            Assert.Equal(1, Count(run.Host.Show(), "Login(Clone)"));
+            shown = run.Host.Show();
+            Assert.Contains("MainView", shown);
+            Assert.DoesNotContain("Login(Clone)", shown);
         }
     }
 
@@ -305,6 +307,19 @@ public class PaymentTests
             run.Host.Key(KeyCode.Escape);
             Assert.Equal(2, Count("SDK_quit"));
             Assert.DoesNotContain("ExitGame", run.Host.Show());
+        }
+    }
+
+    [Fact]
+    public void TheRoleReportAtLoginGoesToTheChannelOnce()
+    {
+        using (GameRun run = new GameRun())
+        {
+            Channel(PlatformType.PLATFORM_UC);
+            ThirdPartyAPI.Login();
+            run.Host.Settle();
+            Assert.Equal(1, Count("SDK_extendInfoSubmit"));
+            Assert.Contains("\"roleName\": \"Guest\"", (string)Last("SDK_extendInfoSubmit")[0]);
         }
     }
 

@@ -105,6 +105,9 @@ public class PlayerInfoTests
             Assert.DoesNotContain("MAIN_ShowTypeRootPanel", run.Host.Show());
             Assert.Contains("MAIN_playerInfoPortrait [dfSprite] sprite=hero_110030001", run.Host.Show());
             AssertHint(run, "Portrait changed.");
+            run.Host.Click("MAIN_playerInfoCloseButton");
+            run.Host.Open("PlayerInfoUIHandle");
+            Assert.Contains("MAIN_playerInfoPortrait [dfSprite] sprite=hero_110030001", run.Host.Show());
 
             run.Host.Click("MAIN_playerInfoConfigButton");
             run.Host.Click("MAIN_playerInfoModifyPortraitButton");
@@ -112,6 +115,7 @@ public class PlayerInfoTests
             run.Host.Settle();
             AssertHint(run, "Portrait changed.");
             lock (run.Server.Player) Assert.Equal(110012001, (int)run.Server.Player["role"]["show_type"]);
+            Assert.Equal(110012001, GameData.roleProperty.ShowType);
         }
     }
 

@@ -214,11 +214,16 @@ public class ShopTests
             Assert.Contains("Name1 [dfLabel] \"Copper Hammer\"", run.Host.Show());
             Assert.Equal(2, GameData.GetItemCountByType(1090007));
             GameData.itemList.Remove(20002);
+            OpenMysteriousShop(run);
+            run.Host.Click("ExchangeBtn4");
+            run.Host.Click("MysteriousShop/CloseBtn");
+            run.Host.Click("ShopUnionPanel/CloseBtn");
             run.Host.Click("RTIcon2");
             Assert.Contains("TextLabel [dfLabel] \"You have no refresh token. Buy one and refresh?\"", run.Host.Show());
             run.Host.Click("OKButton");
             Assert.Equal(480, GameData.roleProperty.GoldCoin);
             Assert.Contains("Name1 [dfLabel] \"Young Lady Shard\"", run.Host.Show());
+            Assert.DoesNotContain("BuySilverPanel", run.Host.Show());
         }
     }
 

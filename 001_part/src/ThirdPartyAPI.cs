@@ -896,6 +896,10 @@ public class ThirdPartyAPI : MonoBehaviour {
 							// succeeds.
 							GameObject.Find("Login(Clone)").GetComponent<LoginUIHandle>().ShowLoginUI();
 							break;
+					default:
+							// A new session: the game logs in, and the role data of its answer is reported.
+							GameBoot.LogOn();
+							break;
 					}
 			}
 	}

@@ -113,7 +113,11 @@ internal static partial class Handlers
     {
         int showType = (int)request["show_type"];
         bool owned = player["show_types"].Values<int>().Contains(showType);
-        if (owned) player["role"]["show_type"] = showType;
+        if (owned)
+        {
+            player["role"]["show_type"] = showType;
+            yield return new JObject { ["event_id"] = (int)eMsgEventID.PlayerDataUpdate, ["show_type"] = showType };
+        }
         JObject reply = Reply(eMsgRequestType.REQUEST_TYPE_CHANGE_SHOW_TYPE_119, owned ? 0 : Refused);
         reply["show_type"] = player["role"]["show_type"];
         yield return reply;

@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The message box: title, text, OK and Cancel buttons and a cost line, one at a time under the
-/// UI root. ClickOK is the caller's action for OK; it runs once on OK and is dropped when the box
-/// closes either way, so an action never carries over to a later box.
+/// UI root. ClickOK is the caller's action for OK; the box takes it on its first frame, runs it once
+/// on OK and drops it when the box closes either way, so an action never carries over to a later box.
 /// </summary>
 public class MessageBoxUIHandle : MonoBehaviour
 {
@@ -29,6 +29,7 @@ public class MessageBoxUIHandle : MonoBehaviour
     public static Action ClickOK;
 
     private static MessageBoxUIHandle _instance;
+    private Action _clickOK;
 
     /// <summary>
     /// Shows a box with the text <paramref name="msgKey"/> (a key or a ready text) and the title
@@ -49,7 +50,8 @@ public class MessageBoxUIHandle : MonoBehaviour
     {
         if (_instance != null)
         {
-            // A new box replaces the open one; the caller's ClickOK is kept for the new box.
+            // A new box replaces the open one, whose action goes with it; the caller's ClickOK is
+            // kept for the new box.
             _instance.Close();
         }
         dfControl view = CommonUtil.GetDfControl(ViewPath);
@@ -101,9 +103,15 @@ public class MessageBoxUIHandle : MonoBehaviour
         return string.Format(StrDict.GetStr("msgbox_cost_gold"), cost);
     }
 
+    void Start()
+    {
+        _clickOK = ClickOK;
+        ClickOK = null;
+    }
+
     private void OnClickOK(dfControl control, dfMouseEventArgs mouseEvent)
     {
-        Action action = ClickOK;
+        Action action = _clickOK ?? ClickOK;
         ClickOK = null;
         Close();
         if (action != null)

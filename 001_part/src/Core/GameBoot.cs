@@ -4,6 +4,7 @@ using UnityEngine;
 /// <summary>
 /// The start of the game: loads the text table, fills GameScriptProxy, puts up the UI root,
 /// connects to the game server, logs in, and once the login answer is in puts up the main view.
+/// Each sign-in on the platform logs in again (ThirdPartyAPI).
 /// </summary>
 public class GameBoot : MonoBehaviour
 {
@@ -31,14 +32,21 @@ public class GameBoot : MonoBehaviour
         ThirdPartyAPI.PrepareEvents();
 
         Network.ConnectFromSetting(ServerPort);
-        MsgHandler.RegistRequestFun(eMsgRequestType.eRequest_LogOn, OnLogin);
         MsgHandler.UnRegistRequestFun(eMsgRequestType.eResEliteFightBegin, FightHandle.OnFightBegin);
         MsgHandler.RegistRequestFun(eMsgRequestType.eResEliteFightBegin, FightHandle.OnFightBegin);
+        LogOn();
+    }
+
+    /// <summary>Logs in to the game server as the account kept on this device.</summary>
+    public static void LogOn()
+    {
+        MsgHandler.UnRegistRequestFun(eMsgRequestType.eRequest_LogOn, OnLogin);
+        MsgHandler.RegistRequestFun(eMsgRequestType.eRequest_LogOn, OnLogin);
         var account = PlayerPrefs.GetString("account", "guest");
         Network.SendCommonMsg(eMsgEventID.eMsgEvent_LogOn, new Dictionary<string, object> { { "account", account } });
     }
 
-    private void OnLogin(Dictionary<string, object> msg)
+    private static void OnLogin(Dictionary<string, object> msg)
     {
         MsgHandler.UnRegistRequestFun(eMsgRequestType.eRequest_LogOn, OnLogin);
         if (msg["response_type"].ToInt() != 0)
@@ -48,6 +56,9 @@ public class GameBoot : MonoBehaviour
         }
         TimeUtil.ServerOffsetSecs = msg["server_time"].ToLong() - System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         GameData.Load(msg);
+        // The role and its heroes both come in the login answer; each part is reported to the channel.
+        ThirdPartyAPI.OnRoleDataEnd(true, false);
+        ThirdPartyAPI.OnRoleDataEnd(false, true);
         ChargeUIHandle.UpdateChargeFlag();
         ServiceInfo.UpdateServiceInfo();
         LoginSetting.Login_Data.UserName = GameData.GetStringProperty("game_account");

@@ -57,13 +57,14 @@ public static class GameData
 
     /// <summary>
     /// Applies a push of what changed (eMsgEventID.PlayerDataUpdate, registered at login): role
-    /// properties, items and heroes sent whole (one already held is updated in place, so a screen
-    /// holding it sees the change), and the ids of the items and heroes that are gone.
+    /// properties, the portrait, items and heroes sent whole (one already held is updated in place,
+    /// so a screen holding it sees the change), and the ids of the items and heroes that are gone.
     /// </summary>
     public static void Update(Dictionary<string, object> msg)
     {
         if (msg.ContainsKey("role_data"))
             foreach (var kv in msg["role_data"].ToMsg()) roleProperty.roleData[int.Parse(kv.Key)] = kv.Value.ToInt();
+        if (msg.ContainsKey("show_type")) roleProperty.ShowType = msg["show_type"].ToInt();
         if (msg.ContainsKey("item_list")) Merge(itemList, msg["item_list"], ItemProperty.FromMsg);
         if (msg.ContainsKey("cortege_list")) Merge(cortegeList, msg["cortege_list"], CortegeProperty.FromMsg);
         if (msg.ContainsKey("removed_items"))

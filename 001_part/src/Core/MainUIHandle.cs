@@ -11,9 +11,12 @@ public class MainUIHandle : MonoBehaviour
 
     public static MainUIHandle Instance { get; private set; }
 
-    /// <summary>Puts up the main view at the bottom of the view stack.</summary>
+    /// <summary>Puts up the main view at the bottom of the view stack, in place of the main or login view up before.</summary>
     public static GameObject Create()
     {
+        if (Instance != null) Instance.gameObject.Destroy();
+        GameObject login = GameObject.Find("Login(Clone)");
+        if (login != null) login.Destroy();
         ViewController.ClearStack();
         var view = ViewController.CreateView(ViewPath, null);
         view.name = "MainView";
