@@ -185,6 +185,27 @@ public class PaymentTests
     }
 
     [Fact]
+    public void EachChannelsPreOrderCarriesWhatItsPaymentReadsAndThePlatformLeavesItUnpaid()
+    {
+        using (GameRun run = new GameRun())
+        {
+            int[] flags = { 1, 6, 10, 50, 53, 54, 60, 63, 64, 100 };
+            foreach (int flag in flags)
+            {
+                Channel((PlatformType)flag);
+                Buy(run, "ScrollItemGold/Button");
+                run.Host.Click("CloseButton");
+            }
+            object[][] payments = AndroidJavaObject.Calls.Where(c => c.Key == "SDK_payment").Select(c => c.Value).ToArray();
+            Assert.Equal(flags.Length, payments.Length);
+            Assert.Equal("http://localhost/event/garsatec", payments[0][5]);
+            Assert.Contains("\"appName\": \"Game\"", (string)payments[3][8]);
+            Assert.Equal("3", payments[7][7]);
+            AssertNothingCredited(run);
+        }
+    }
+
+    [Fact]
     public void APreOrderWithoutAnOrderIdEndsTheFlowBeforeThePlatform()
     {
         using (GameRun run = new GameRun())
@@ -262,6 +283,10 @@ public class PaymentTests
             Assert.Contains("InviteButton [dfButton] \"Invite friends\"", run.Host.Show());
             run.Host.Click("InviteButton");
             Assert.Equal(1, Count("SDK_inviteFacebook"));
+            Channel(PlatformType.PLATFORM_YUENAN);
+            run.Host.Open("ThirdPartyAPI.TestCall", "onYuenanInviteFacebookCallback", "ok");
+            Assert.Contains("\"Invitation sent.\"", run.Host.Show());
+            Assert.DoesNotContain("WaitPanel", run.Host.Show());
 
             run.Host.Click("CloseButton");
             Assert.DoesNotContain("FacebookInvitePanel", run.Host.Show());

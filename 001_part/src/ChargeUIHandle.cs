@@ -239,6 +239,8 @@ public class ChargeUIHandle : MonoBehaviour
 			msg.Add ("order_event", 1);
 			// order_data is a brace-wrapped text of key=value pairs, with string values in quotes.
 			msg.Add ("order_data", "{item_id=" + _OrderConfigList [selectedItem].ItemId + "}");
+			// The server answers with the fields that this channel's payment reads.
+			msg.Add ("platform", ThirdPartyAPI.platformFlag);
 
 			// On YYB the balance is queried first; the order itself is sent from ReceiveYuErBack.
 			switch (ThirdPartyAPI.platformFlag) {
@@ -320,6 +322,7 @@ public class ChargeUIHandle : MonoBehaviour
 		         ",pf=\"" + ThirdPartyAPI.userInfo.yyb_pf + "\"" +
 		         ",pf_key=\"" + ThirdPartyAPI.userInfo.yyb_pf_key + "\"" + 
 		         "}");
+		msg.Add ("platform", ThirdPartyAPI.platformFlag);
 		Network.SendCommonMsg(eMsgEventID.MET_Order, msg);
 	}
 	

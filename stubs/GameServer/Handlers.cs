@@ -45,6 +45,7 @@ internal static partial class Handlers
             { eMsgEventID.eMsgSpiritShopTrade, SpiritTrade },
             { eMsgEventID.MET_Order, Order },
             { eMsgEventID.eMSG_YUENAN_CHARGE_CALLBACK, YuenanChargeCallback },
+            { eMsgEventID.eMSG_YUENAN_INVITE_FACEBOOK, YuenanInviteFacebook },
             { eMsgEventID.eMsgRoulette, Roulette },
             { eMsgEventID.MSG_EVENT_DAILY_WEEKLY_MESSAGE, DailyWeeklyState },
             { eMsgEventID.MSG_EVENT_DAILY_TASK_PRIZE, DailyTaskPrize },
