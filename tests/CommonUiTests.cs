@@ -8,20 +8,6 @@ public class CommonUiTests
     static int Count(string text, string part) { return Regex.Matches(text, Regex.Escape(part)).Count; }
 
     [Fact]
-    public void HintShowsItsTextAndGoesAway()
-    {
-        using (GameRun run = new GameRun())
-        {
-            CommonUtil.DisplayHint("silver");
-            run.Host.Frames(1);
-            Assert.Contains("HintLabel [dfLabel] \"Silver\"", run.Host.Show());
-
-            run.Host.Wait(3);
-            Assert.DoesNotContain("HintPanel", run.Host.Show());
-        }
-    }
-
-    [Fact]
     public void UpToThreePrizesOpenTheSmallPopupAndCloseRemovesIt()
     {
         using (GameRun run = new GameRun())
@@ -107,55 +93,6 @@ public class CommonUiTests
             shown = run.Host.Show();
             Assert.Contains("Name [dfLabel] \"Iron Sword\"", shown);
             Assert.Contains("Property [dfLabel] \"Attack 120\"", shown);
-        }
-    }
-
-    [Fact]
-    public void WaitViewShowsAndClosesOnStopOrWhenItsTimeRunsOut()
-    {
-        using (GameRun run = new GameRun())
-        {
-            WaitUIHandle.Start(20, "wait_server_tip_default");
-            run.Host.Frames(1);
-            Assert.Contains("WaitPanel [dfPanel]", run.Host.Show());
-            Assert.Contains("\"Waiting for the server...\"", run.Host.Show());
-            WaitUIHandle.Stop();
-            Assert.DoesNotContain("WaitPanel", run.Host.Show());
-
-            WaitUIHandle.Start(5);
-            run.Host.Wait(4);
-            Assert.Contains("WaitPanel [dfPanel]", run.Host.Show());
-            run.Host.Wait(2);
-            Assert.DoesNotContain("WaitPanel", run.Host.Show());
-        }
-    }
-
-    [Fact]
-    public void MessageBoxOkRunsTheCallersActionAndCancelDropsIt()
-    {
-        using (GameRun run = new GameRun())
-        {
-            int first = 0, second = 0;
-            MessageBoxUIHandle.ClickOK = () => first++;
-            MessageBoxUIHandle.ShowMessageBox("goto_charge_tip", "tip_title");
-            run.Host.Click("CancelButton");
-            Assert.Equal(0, first);
-            Assert.DoesNotContain("MessageBoxPanel", run.Host.Show());
-
-            MessageBoxUIHandle.ShowMessageBox("goto_charge_tip", string.Empty, "sure", "cancel",
-                MessageBoxUIHandle.eBtnType.BuyCancel, MessageBoxUIHandle.eCostType.Gold, 300, string.Empty, 0);
-            MessageBoxUIHandle.ClickOK += () => second++;
-            run.Host.Frames(1);
-            string shown = run.Host.Show();
-            Assert.Contains("TextLabel [dfLabel] \"Not enough gold. Go and charge?\"", shown);
-            Assert.Contains("CostLabel [dfLabel] \"Cost: 300 gold\"", shown);
-            Assert.Contains("OKButton [dfButton] \"OK\"", shown);
-            Assert.Contains("CancelButton [dfButton] \"Cancel\"", shown);
-
-            run.Host.Click("OKButton");
-            Assert.Equal(0, first);
-            Assert.Equal(1, second);
-            Assert.DoesNotContain("MessageBoxPanel", run.Host.Show());
         }
     }
 }

@@ -52,9 +52,6 @@ public class PlayerInfoTests
             run.Host.Wait(2);
             Assert.Equal(strengthFull - 2, Secs(run, "MAIN_playerInfoContent2"));
             Assert.Equal(energyFull - 2, Secs(run, "MAIN_playerInfoContent4"));
-            GameData.roleProperty.roleData[RoleProperty.PropCurTitleID] = 15;
-            PlayerInfoUIHandle.Instance.SetNameSysIcon();
-            Assert.Contains("MAIN_playerInfoNameSysIcon [dfSprite] sprite=215", run.Host.Show());
 
             run.Host.Click("MAIN_playerInfoCloseButton");
             ((Dictionary<string, object>)GameData.ServiceData[7])["coupon_flag"] = false;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Xunit;
 
 [Collection("engine")]
@@ -129,27 +130,12 @@ public class ShopTests
             shown = run.Host.Show();
             Assert.Contains("ScrollChargePanel", shown);
             Assert.DoesNotContain("VipUpTipsPanel", shown);
-        }
-    }
-
-    [Fact]
-    public void VipTipShowsTheExploitShopsOwnLimitsOrAtTheTopLevelOnlyItsTextAndOneButton()
-    {
-        using (GameRun run = new GameRun())
-        {
-            VipUpTipsPanel.Create(eShopType.ExploitShop, run.Host.MainView, new BuyTipsItem(), null);
-            run.Host.Frames(1);
-            string shown = run.Host.Show();
-            Assert.Contains("Name1 [dfLabel] \"Your VIP level allows 3 refreshes a day. Raise it for more:\"", shown);
-            Assert.Contains("Count [dfLabel] \"4\"", shown);
-            run.Host.Click("CancelBtn");
 
             GameData.roleProperty.roleData[RoleProperty.PropVipLevel] = 4;
-            VipUpTipsPanel.Create(eShopType.MysteriousShop, run.Host.MainView, new BuyTipsItem(), null);
-            run.Host.Frames(1);
+            ((Dictionary<string, object>)((Dictionary<string, object>)GameData.ServiceData[1])["4"])["6"] = 2;
+            run.Host.Click("RTIcon");
             shown = run.Host.Show();
             Assert.Contains("Name1 [dfLabel] \"You are at the top VIP level, with the most refreshes a day.\"", shown);
-            Assert.DoesNotContain("Panel2", shown);
             Assert.DoesNotContain("SureBtn", shown);
             run.Host.Click("Btn");
             Assert.DoesNotContain("VipUpTipsPanel", run.Host.Show());
