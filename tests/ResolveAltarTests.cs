@@ -42,6 +42,22 @@ public class ResolveAltarTests
     }
 
     [Fact]
+    public void ShopButtonOpensTheSpiritShopOnTheAltarAndItsAltarButtonClosesItWithItsPanel()
+    {
+        using (GameRun run = new GameRun())
+        {
+            run.Host.Open("ResolveAltarUIHandle");
+            run.Host.Click("ShopBtn");
+            run.Host.Find("LIANHUN_MainPanel/LIANHUN_ShopPanel/JianghunShop");
+            run.Host.Click("LianHunBtn");
+            string shown = run.Host.Show();
+            Assert.Contains("LIANHUN_MainPanel [dfPanel]", shown);
+            Assert.DoesNotContain("LIANHUN_ShopPanel", shown);
+            Assert.DoesNotContain("JianghunShop", shown);
+        }
+    }
+
+    [Fact]
     public void RevertPicksOneTargetFromThreeTabs()
     {
         using (GameRun run = new GameRun())
@@ -65,6 +81,14 @@ public class ResolveAltarTests
             Assert.Equal(1, GameData.itemList[20006].Level);
             Assert.Equal(0, (int)run.Server.Player["item_list"]["20006"]["cur_exp"]);
             Assert.Contains("Name1 [dfLabel] \"Silverx1000\"", run.Host.Show());
+
+            // The first tab is set up without a tab change: its rows, then its empty tip.
+            run.Host.Click("slot1");
+            run.Host.Click("SelectButton");
+            run.Host.Click("ResolveBtn");
+            Assert.Equal(1, GameData.cortegeList[30003].Level);
+            run.Host.Click("slot1");
+            Assert.Contains("Hero [dfLabel] \"No hero to revert.\"", run.Host.Show());
         }
     }
 }

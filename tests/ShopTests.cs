@@ -190,6 +190,8 @@ public class ShopTests
 
             run.Host.Click("LianHunBtn");
             Assert.Contains("LIANHUN_MainPanel [dfPanel]", run.Host.Show());
+            run.Host.Click("ShopBtn");
+            Assert.DoesNotContain("LIANHUN_MainPanel", run.Host.Show());
             run.Host.Click("JianghunShop/CloseBtn");
             Assert.True(closed);
             Assert.DoesNotContain("JianghunShop", run.Host.Show());

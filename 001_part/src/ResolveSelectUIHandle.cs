@@ -144,10 +144,10 @@ public class ResolveSelectUIHandle : MonoBehaviour
             { eScrollType.RevertTalisman, false},
         };
 
-        // InitScrollPanel is guarded per panel, so calling it below is harmless if this tab change
-        // already filled the first panel.
+        // The tabstrip starts at tab 0 and raises no event for it, so the first tab is shown here.
+        // InitScrollPanel is guarded per panel, so calling it below is then harmless.
         if(_tstRevert != null)
-            _tstRevert.SelectedIndex = 0;
+            SelectedIndexChangeHandler(_tstRevert, 0);
 
         InitScrollPanel();
     }

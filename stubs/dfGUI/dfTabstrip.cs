@@ -2,7 +2,7 @@
 // dfTabContainer (its child controls are the pages), written for this project.
 public class dfTabstrip : dfControl
 {
-    int selectedIndex = -1;
+    int selectedIndex;
     dfTabContainer tabPages;
 
     public event PropertyChangedEventHandler<int> SelectedIndexChanged;
@@ -15,8 +15,9 @@ public class dfTabstrip : dfControl
     }
 
     /// <summary>
-    /// The selected tab; -1 (none) until one is selected. Setting a different index shows its
-    /// page and raises SelectedIndexChanged. Clicking a tab selects it.
+    /// The selected tab; 0 at the start, as in the library. Setting a different index shows its
+    /// page and raises SelectedIndexChanged; setting the current one raises nothing. Clicking a
+    /// tab selects it.
     /// </summary>
     public int SelectedIndex
     {

@@ -15,8 +15,9 @@ public class ResolveAltarUIHandle : MonoBehaviour
     public const string ViewPath = "UIPanel/LianhunUI/LIANHUN_MainPanel";
     private const int _MaxSelectedCount = 4;
 
-    /// <summary>The spirit shop's panel when the shop is opened on the altar (SpiritShopUIHandle sets it).</summary>
+    /// <summary>The panel hosting the spirit shop when the shop is opened on the altar (SpiritShopUIHandle sets it).</summary>
     public GameObject _shopBkgGo;
+    private bool _fromShop;
 
     private eAltarType _altarType = eAltarType.hero;
     private List<long> _selectedIds = new List<long>();
@@ -34,6 +35,7 @@ public class ResolveAltarUIHandle : MonoBehaviour
     public static void Create(bool fromShop = false)
     {
         _wrInstance = new WeakReference(CommonUtil.GetDfControl(ViewPath).AddComponent<ResolveAltarUIHandle>());
+        Instance._fromShop = fromShop;
     }
 
     void Awake()
@@ -44,6 +46,7 @@ public class ResolveAltarUIHandle : MonoBehaviour
         go.FindCtl("EquipTab").Click += (ctl, args) => SetAltarType(eAltarType.equip);
         go.FindCtl("RevertTab").Click += (ctl, args) => SetAltarType(eAltarType.revert);
         go.FindCtl("ResolveBtn").Click += OnClickResolve;
+        go.FindCtl("ShopBtn").Click += OnClickShop;
         for (int i = 0; i < _MaxSelectedCount; i++)
         {
             _sprSlots[i] = go.FindCtl("Slots/slot" + (i + 1)) as dfSprite;
@@ -66,6 +69,17 @@ public class ResolveAltarUIHandle : MonoBehaviour
         _selectedIds.Clear();
         _revertItem = null;
         AfterSelect();
+    }
+
+    /// <summary>Closes the altar when the spirit shop opened it, else opens the shop on the altar; closing that shop removes its host panel.</summary>
+    private void OnClickShop(dfControl control, dfMouseEventArgs args)
+    {
+        if (_fromShop)
+        {
+            gameObject.Destroy();
+            return;
+        }
+        SpiritShopUIHandle.Create(gameObject, () => _shopBkgGo.Destroy(), isFromLianHun: true);
     }
 
     private void OnClickSlot(dfControl control, dfMouseEventArgs args)
