@@ -4,7 +4,6 @@ using UnityEngine;
 
 public class dfPanel : dfControl
 {
-    public string BackgroundSprite { get; set; }
     public Color32 BackgroundColor { get; set; } = new Color32(255, 255, 255, 255);
 }
 

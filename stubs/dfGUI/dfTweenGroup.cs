@@ -6,7 +6,6 @@ public delegate void TweenNotification(dfTweenPlayableBase sender);
 
 public abstract class dfTweenPlayableBase : UnityEngine.MonoBehaviour
 {
-    public abstract bool IsPlaying { get; }
     public abstract void Play();
 }
 
@@ -18,9 +17,7 @@ public class dfTweenGroup : dfTweenPlayableBase
     public event TweenNotification TweenCompleted;
 
     /// <summary>Seconds from Play() to TweenCompleted (the length of the group's tweens).</summary>
-    public float Duration { get; set; } = 1f;
-
-    public override bool IsPlaying { get { return playing; } }
+    const float Duration = 1f;
 
     public override void Play()
     {
