@@ -5,7 +5,7 @@
 // frame (as UnitySendMessage does): debug set and init answer "0" and then report the channel flag,
 // sign-in (also through WeChat or QQ) and an account switch answer a local guest identity, sign-out
 // answers "0". Billing always answers unpaid (the App Store purchase, which has no order but a
-// product id, through its own callback), unless a test itself calls AnswerPaymentsAsPaidForTest.
+// product id, through its own callback).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -19,10 +19,6 @@ namespace UnityEngine
         public static string ChannelFlag = "0";
 
         static readonly Queue<KeyValuePair<string, string>> answers = new Queue<KeyValuePair<string, string>>();
-        static bool answerPaid;
-
-        /// <summary>For tests only: billing answers paid from now on, until the engine restarts.</summary>
-        public static void AnswerPaymentsAsPaidForTest() { answerPaid = true; }
 
         public virtual void Call(string methodName, params object[] args)
         {
@@ -44,12 +40,10 @@ namespace UnityEngine
                 case "SDK_logout": Answer("onLogoutCallback", "0"); break;
                 case "SDK_payment":
                     bool appStore = args.Length > 7 && args[0] == null && args[7] != null;
-                    if (appStore) Answer("OnIosPurchaseCallback", answerPaid ? "0" : "1");
-                    else Answer("onPayResultCallback", answerPaid ? "0" : "1");
+                    Answer(appStore ? "OnIosPurchaseCallback" : "onPayResultCallback", "1");
                     break;
             }
         }
-        public virtual T Call<T>(string methodName, params object[] args) { Call(methodName, args); return default(T); }
 
         static void Answer(string method, string value) { answers.Enqueue(new KeyValuePair<string, string>(method, value)); }
 
@@ -66,7 +60,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void Reset() { answers.Clear(); answerPaid = false; Calls.Clear(); ChannelFlag = "0"; }
+        internal static void Reset() { answers.Clear(); Calls.Clear(); ChannelFlag = "0"; }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

@@ -8,19 +8,15 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public bool loop { get; set; } = true;
-        public bool isPlaying { get; private set; }
         public int playCount { get; private set; }
-        public void Play() { isPlaying = true; playCount++; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { playCount++; }
     }
 
     public class Animation : Behaviour
     {
         public WrapMode wrapMode { get; set; }
-        public bool isPlaying { get; private set; }
         public int playCount { get; private set; }
-        public bool Play() { isPlaying = true; playCount++; return true; }
-        public void Stop() { isPlaying = false; }
+        public bool Play() { playCount++; return true; }
     }
 
     public class Animator : Behaviour
@@ -29,6 +25,5 @@ namespace UnityEngine
         public readonly System.Collections.Generic.List<int> triggers = new System.Collections.Generic.List<int>();
         public static int StringToHash(string name) { return name.GetHashCode(); }
         public void SetTrigger(int id) { triggers.Add(id); }
-        public void SetTrigger(string name) { triggers.Add(StringToHash(name)); }
     }
 }

@@ -2,7 +2,6 @@
 // (Awake/OnEnable/OnDisable as Unity runs them), look-up by name, cloning and SendMessage.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -13,12 +12,7 @@ namespace UnityEngine
         internal bool isAsset;
         bool activeSelfValue = true;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
-        public GameObject(string name, params Type[] types) : this(name, false)
-        {
-            foreach (Type t in types) AddComponent(t);
-        }
         internal GameObject(string name, bool asset)
         {
             this.name = name;
@@ -31,7 +25,6 @@ namespace UnityEngine
 
         public Transform transform { get { return (Transform)components[0]; } }
         public GameObject gameObject { get { return this; } }
-        public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public bool activeSelf { get { return activeSelfValue; } }
         public bool activeInHierarchy
@@ -70,14 +63,7 @@ namespace UnityEngine
             return null;
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components) if (c.GetType().Name == type && !c.destroyed) return c;
-            return null;
-        }
-        public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
 
-        public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
@@ -94,10 +80,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls the named method on every MonoBehaviour of this object, as Unity does.</summary>
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver, false); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver, true); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { SendMessage(methodName, value, options, true); }
-        void SendMessage(string methodName, object value, SendMessageOptions options, bool hasValue)
+        public void SendMessage(string methodName, object value)
         {
             bool received = false;
             foreach (Component c in components.ToArray())
@@ -111,7 +94,7 @@ namespace UnityEngine
                     if (ps.Length == 1 && (value == null || ps[0].ParameterType.IsInstanceOfType(value))) { m.Invoke(c, new[] { value }); received = true; break; }
                 }
             }
-            if (!received && options == SendMessageOptions.RequireReceiver)
+            if (!received)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
@@ -149,7 +132,6 @@ namespace UnityEngine
         {
             GameObject copy = new GameObject(src.name, true);
             copy.activeSelfValue = src.activeSelfValue;
-            copy.tag = src.tag;
             copy.layer = src.layer;
             map[src] = copy;
             Transform st = src.transform, ct = copy.transform;
@@ -184,6 +166,4 @@ namespace UnityEngine
                 }
         }
     }
-
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 }

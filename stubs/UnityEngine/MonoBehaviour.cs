@@ -54,7 +54,6 @@ namespace UnityEngine
             Advance(r);
             return new Coroutine();
         }
-        public void StopAllCoroutines() { foreach (Routine r in routines) r.done = true; routines.Clear(); }
 
         void Advance(Routine r)
         {
@@ -67,11 +66,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) { invocations.Add(new Invocation { method = methodName, at = Time.time + time, rate = -1 }); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { invocations.Add(new Invocation { method = methodName, at = Time.time + time, rate = repeatRate }); }
-        public void CancelInvoke() { invocations.Clear(); }
         public void CancelInvoke(string methodName) { invocations.RemoveAll(i => i.method == methodName); }
-        public bool IsInvoking(string methodName) { return invocations.Exists(i => i.method == methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
 
         /// <summary>One frame of this behaviour: Start if due, Update, then due invokes and coroutines.</summary>
         internal void Tick()
@@ -99,9 +94,7 @@ namespace UnityEngine
 
     public sealed class Coroutine { }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }

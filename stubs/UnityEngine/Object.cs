@@ -55,24 +55,16 @@ namespace UnityEngine
             if (original is Component comp) { GameObject c = comp.gameObject.Clone(); return c.GetComponent(comp.GetType()); }
             return original.CloneAsset();
         }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object o = Instantiate(original);
-            GameObject go = o as GameObject ?? (o as Component)?.gameObject;
-            if (go != null) { go.transform.localPosition = position; go.transform.localRotation = rotation; }
-            return o;
-        }
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
         internal virtual Object CloneAsset() { Object o = (Object)MemberwiseClone(); return o; }
         internal object ShallowCopy() { return MemberwiseClone(); }
     }
 
-    /// <summary>Marks a method as a context-menu entry in the editor; the stand-in only keeps the name.</summary>
+    /// <summary>Marks a method as a context-menu entry in the editor; the stand-in ignores it.</summary>
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public class ContextMenu : Attribute
     {
-        public string menuItem;
-        public ContextMenu(string itemName) { menuItem = itemName; }
+        public ContextMenu(string itemName) { }
     }
 }

@@ -24,7 +24,6 @@ namespace UnityEngine
                 if (p.Length != 3) continue;
                 string key = Unescape(p[1]), v = Unescape(p[2]);
                 if (p[0] == "i") values[key] = int.Parse(v, CultureInfo.InvariantCulture);
-                else if (p[0] == "f") values[key] = float.Parse(v, CultureInfo.InvariantCulture);
                 else values[key] = v;
             }
         }
@@ -35,20 +34,16 @@ namespace UnityEngine
             List<string> lines = new List<string>();
             foreach (var kv in values)
             {
-                string kind = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
+                string kind = kv.Value is int ? "i" : "s";
                 lines.Add(kind + "\t" + Escape(kv.Key) + "\t" + Escape(System.Convert.ToString(kv.Value, CultureInfo.InvariantCulture)));
             }
             File.WriteAllLines(FilePath, lines);
         }
 
         public static bool HasKey(string key) { return values.ContainsKey(key); }
-        public static void DeleteKey(string key) { values.Remove(key); }
-        public static void DeleteAll() { values.Clear(); }
         public static void SetInt(string key, int value) { values[key] = value; }
-        public static void SetFloat(string key, float value) { values[key] = value; }
         public static void SetString(string key, string value) { values[key] = value; }
         public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
     }
 }

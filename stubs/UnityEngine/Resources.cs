@@ -35,8 +35,6 @@ namespace UnityEngine
             if (loaded != null) cache[path] = loaded;
             return loaded;
         }
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
-        public static Object Load(string path, Type type) { Object o = Load(path); return type.IsInstanceOfType(o) ? o : null; }
         public static void UnloadUnusedAssets() { }
 
         static GameObject LoadPrefab(string path, string[] lines)
