@@ -56,9 +56,8 @@ public class GameBoot : MonoBehaviour
         }
         TimeUtil.ServerOffsetSecs = msg["server_time"].ToLong() - System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
         GameData.Load(msg);
-        // The role and its heroes both come in the login answer; each part is reported to the channel.
-        ThirdPartyAPI.OnRoleDataEnd(true, false);
-        ThirdPartyAPI.OnRoleDataEnd(false, true);
+        // The role and its heroes both come in the login answer: the role data is reported to the channel.
+        ThirdPartyAPI.OnRoleDataEnd(true, true);
         ChargeUIHandle.UpdateChargeFlag();
         ServiceInfo.UpdateServiceInfo();
         LoginSetting.Login_Data.UserName = GameData.GetStringProperty("game_account");
