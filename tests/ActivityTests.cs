@@ -358,6 +358,22 @@ public class ActivityTests
             Assert.Equal(0.8f, run.Host.Find<dfSprite>("cortege2/attr/cur_hp").FillAmount, 3);
             run.Host.Click("ChooseTargetPanel/close");
 
+            // A line-up with a gap: the buff covers slots 1 and 3, and no empty slot is picked.
+            lock (run.Server.Player)
+            {
+                JObject lineup = (JObject)Server(run, "ggzj")["my_lineup_status"];
+                lineup["3"] = lineup["2"];
+                lineup.Remove("2");
+            }
+            GameData.EquipCortegeList[3] = GameData.EquipCortegeList[2];
+            GameData.EquipCortegeList.Remove(2);
+            run.Host.Click("close");
+            run.Host.Open("GGZJMainHandle", "false");
+            run.Host.Click("goods3/buy");
+            Assert.Equal(0.8f, run.Host.Find<dfSprite>("cortege3/attr/cur_hp").FillAmount, 3);
+            Assert.False(run.Host.Find("BufBtn").IsGray);
+            run.Host.Click("ChooseTargetPanel/close");
+
             run.Host.Click("RefreshBtn");
             Assert.Contains("value [dfLabel] \"200\"", run.Host.Show());
             Assert.Equal("Raises the attack of 2 hero(es) by 8%", run.Host.Find<dfLabel>("goods1/desc").Text);

@@ -332,6 +332,9 @@ public class PaymentTests
             run.Host.Key(KeyCode.Escape);
             Assert.Equal(2, Count("SDK_quit"));
             Assert.DoesNotContain("ExitGame", run.Host.Show());
+            // The SDK's own exit dialog is confirmed: the game quits, though it made no panel.
+            ThirdPartyAPI.TestCall("closeGameCallback", "0");
+            Assert.True(EngineHost.QuitRequested);
         }
     }
 

@@ -131,6 +131,13 @@ public class ShopTests
             Assert.Contains("ScrollChargePanel", shown);
             Assert.DoesNotContain("VipUpTipsPanel", shown);
 
+            // The exploit shop's tip reads its own limit: 3 at VIP 2, where the mysterious shop's is 2.
+            GameData.roleProperty.roleData[RoleProperty.PropVipLevel] = 2;
+            VipUpTipsPanel.Create(eShopType.ExploitShop, run.Host.MainView, null, null);
+            run.Host.Frames(1);
+            Assert.Contains("Name1 [dfLabel] \"Your VIP level allows 3 refreshes a day. Raise it for more:\"", run.Host.Show());
+            run.Host.Click("CancelBtn");
+
             GameData.roleProperty.roleData[RoleProperty.PropVipLevel] = 4;
             ((Dictionary<string, object>)((Dictionary<string, object>)GameData.ServiceData[1])["4"])["6"] = 2;
             run.Host.Click("RTIcon");

@@ -383,6 +383,12 @@ public class ExchangeUIHandle : MonoBehaviour
 		}
 		else
 		{			
+			if(GameData.roleProperty.GoldCoin < refreshCostGold)
+			{
+				CommonUtil.DisplayHint("notenoughgoldcoin");
+				return;
+			}
+
 			MessageBoxUIHandle.ClickOK = RequestDestRefresh;
 			
 			MessageBoxUIHandle.ShowMessageBox("exchange_confirm_tip","tip_title",string.Empty,string.Empty,2,2,refreshCostGold,string.Empty);

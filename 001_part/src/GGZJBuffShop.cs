@@ -171,9 +171,8 @@ public class GGZJBuffShop : MonoBehaviour
         ShowLineupStatus();
         if (count >= GameData.EquipCortegeList.Count)
         {
-            // This preselects slots 1..Count. That matches the equipped slots only when
-            // EquipCortegeList keys run contiguously from 1.
-            for (int i = 1; i <= GameData.EquipCortegeList.Count; i++)
+            // This preselects every equipped slot, wherever it stands in the line-up.
+            foreach (int i in GameData.EquipCortegeList.Keys)
             {
                 TargetList[i] = true;
                 AddClickEffect(i);

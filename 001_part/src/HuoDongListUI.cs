@@ -139,9 +139,8 @@ public class HuoDongListUI : MonoBehaviour
     public void HotDot()
     {
         bool chenzhangjijinhotdot = false;
-        // Returning here also skips every other event's dot.
-        if (MainUIHandle.jijinConfig == null)
-            return;
+        // Without the fund's config only the fund's own dot is skipped.
+        if (MainUIHandle.jijinConfig != null)
         for (int i = 0; i < MainUIHandle.jijinConfig.Count; ++i)
         {
             // Bit 0 of GrowupFoundationRecord means the fund is bought, and bit i+1 means tier i

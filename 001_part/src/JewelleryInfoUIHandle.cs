@@ -286,8 +286,8 @@ public class JewelleryInfoUIHandle : MonoBehaviour
         SetCommonInfo();
 
         GameObject EffectBoost = ResourceManager.Instance.LoadResource("Effect/_UIEffects/UI_Boost_4-2") as GameObject;
-        GameObject.Instantiate(EffectBoost);
-        EffectBoost.SetLocalPosition(new Vector3(0, 0, 0));
+        GameObject eff = GameObject.Instantiate(EffectBoost) as GameObject;
+        eff.SetLocalPosition(new Vector3(0, 0, 0));
         yield return new WaitForSeconds(1.5f);
     }
 

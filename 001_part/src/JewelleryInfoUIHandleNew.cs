@@ -670,8 +670,8 @@ public class JewelleryInfoUIHandleNew : MonoBehaviour
 
 
             GameObject effPrefab = ResourceManager.Instance.LoadResource("Effect/_UIEffects/UI_Boost_4-2") as GameObject;
-            Instantiate(effPrefab);
-            effPrefab.SetLocalPosition(new Vector3(0, 0, 0));
+            GameObject eff = Instantiate(effPrefab) as GameObject;
+            eff.SetLocalPosition(new Vector3(0, 0, 0));
         }
     }
 

@@ -231,7 +231,7 @@ public class ShopUnionUIHandle : MonoBehaviour
 	
 	private static void ShowMinLevelHint(int minLevel)
 	{
-		String str = String.Format(StrDict.GetStr(StrDict.GetStr("activity_less_level")), minLevel);
+		String str = String.Format(StrDict.GetStr("activity_less_level"), minLevel);
 		CommonUtil.DisplayHint(str);
 	}
 }

@@ -1199,11 +1199,14 @@ public class ThirdPartyAPI : MonoBehaviour {
 		}
 
 	/// <summary>
-	/// The SDK has confirmed exit, so the dialog handlers are detached before the app quits.
+	/// The SDK has confirmed exit, so the dialog handlers, where the dialog was made, are detached
+	/// before the app quits.
 	/// </summary>
 	private void closeGameCallback(string str) {
-		exitGame.transform.Find("MessageBox/Panel_back/ButtonOk").GetComponent<dfControl>().Click -= CloseGame;
-		exitGame.transform.Find("MessageBox/Panel_back/ButtonCancel").GetComponent<dfControl>().Click -= Cancel;
+		if (exitGame != null) {
+			exitGame.transform.Find("MessageBox/Panel_back/ButtonOk").GetComponent<dfControl>().Click -= CloseGame;
+			exitGame.transform.Find("MessageBox/Panel_back/ButtonCancel").GetComponent<dfControl>().Click -= Cancel;
+		}
 		Application.Quit ();
 	}
 
