@@ -300,6 +300,13 @@ public class ActivityTests
             Assert.Contains("CostLabel [dfLabel] \"Cost: 360 gold\"", run.Host.Show());
             run.Host.Click("OKButton");
             Assert.Equal(0, GameData.roleProperty.ZyzjChance);
+
+            // Tapping the open tab again shows the page anew, and a free pick needs no chance.
+            lock (run.Server.Player) role["72"] = 0;
+            GameData.roleProperty.roleData[RoleProperty.PropZyzjFreePickTime] = 0;
+            Tab(run, "Faction Recruit");
+            run.Host.Click("Free");
+            Assert.NotEqual(0, GameData.roleProperty.ZyzjFreePickTime);
         }
     }
 
@@ -401,6 +408,9 @@ public class ActivityTests
             Assert.Contains("DestNum [dfLabel] \"In stock: 1\"", shown);
             Assert.Contains("Exchange [dfButton] \"50Exchange\"", shown);
             Assert.True(run.Host.Find("Exchange#3").IsGray);
+            run.Host.Click("Source#1");
+            Assert.Contains("name [dfLabel] \"Pack Horse\"", run.Host.Show());
+            run.Host.Click("TalismanBasicPanel_fixed_backup/CloseBtn");
 
             run.Host.Click("Exchange#3");
             Assert.Contains("\"No exchanges left for this offer.\"", run.Host.Show());

@@ -289,13 +289,17 @@ public class ZhenYingZhaoJiangUIHandle : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Clears the static references so Instance and RootGo stop resolving to this panel.
+	/// Clears the static references so Instance and RootGo stop resolving to this panel. A panel
+	/// that a new Create has already replaced leaves the new root and info request alone.
 	/// </summary>
 	void OnDestroy()
 	{
-		_wrInstance = null;
-		_rootGo = null;
-		MsgHandler.UnRegistRequestFun(eMsgRequestType.msg_request_zyzj_get_info, RequestReceiver);
+		if (_wrInstance != null)
+		{
+			_wrInstance = null;
+			_rootGo = null;
+			MsgHandler.UnRegistRequestFun(eMsgRequestType.msg_request_zyzj_get_info, RequestReceiver);
+		}
 		MsgHandler.UnRegistRequestFun(eMsgRequestType.msg_request_zyzj_get_data, RequestReceiver);
 		MsgHandler.UnRegistRequestFun(eMsgRequestType.msg_request_zyzj_get_award, RequestReceiver);
 		foreach (var item in _clickCtls.Values)
@@ -584,8 +588,8 @@ public class ZhenYingZhaoJiangUIHandle : MonoBehaviour
 		case eMsgEventID.eMsgZYZJInfo_rush:
 			{
 				// The chance check happens before any message is built, so nothing is sent and no
-				// indicator starts.
-				if (Instance._chanceLimitFlag && 0 >= Instance._chance)
+				// indicator starts. A free pick takes no chance.
+				if (Instance._chanceLimitFlag && 0 >= Instance._chance && Instance._freeTime > 0)
 				{
 					CommonUtil.DisplayHint("zyzj_lack_chance");
 					return;
@@ -668,6 +672,7 @@ public class ZhenYingZhaoJiangUIHandle : MonoBehaviour
 	/// </summary>
 	public static void Create(GameObject rootGo, GameObject rootGo2)
 	{
+		_wrInstance = null;
 		_rootGo = new WeakReference(rootGo);
 		_rootGo2 = new WeakReference(rootGo2);
 		SendMsg(eMsgEventID.eMsgZYZJInfo);
